@@ -1299,9 +1299,9 @@ namespace Jump.MVC6.Controllers
                 string tfname = sCustName + "급수카드.xlsx";
                 result = "you can return the errors here!";
 
-                var t1 = new { fName = tfname, strReturn = result };
+                var t2 = new { fName = tfname, strReturn = result };
 
-                return Json(t1);
+                return Json(t2);
             }
         }
 
@@ -1439,8 +1439,8 @@ namespace Jump.MVC6.Controllers
                 tfName = sCustName + "급수인증서.xlsx";
                 result = "you can return the errors here!";
 
-                var t1 = new { fName = tfName, strReturn = result };
-                return Json(t1);
+                var t2 = new { fName = tfName, strReturn = result };
+                return Json(t2);
             }
         }
 
