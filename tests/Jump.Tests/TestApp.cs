@@ -4,10 +4,13 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
+using System.Reflection;
 using System.Text.Json;
 using System.Threading.Tasks;
+using Jump.BLL;
 using Jump.DAL.DataContext;
 using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.Extensions.DependencyInjection;
 using OfficeOpenXml;
 using Xunit;
 
@@ -21,11 +24,7 @@ namespace Jump.Tests
     {
         private static readonly Lazy<WebApplicationFactory<Program>> factory = new Lazy<WebApplicationFactory<Program>>(() =>
         {
-            string root = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(root, "Jump.MVC6.csproj")))
-            {
-                root = Path.GetDirectoryName(root);
-            }
+            string root = Path.GetFullPath(typeof(TestApp).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().Single(a => a.Key == "ProjectRoot").Value);
             Directory.SetCurrentDirectory(root);
             Environment.SetEnvironmentVariable("ASPNETCORE_TEST_CONTENTROOT_JUMP_MVC6", root);
 
@@ -44,6 +43,12 @@ namespace Jump.Tests
         public static HttpClient Anonymous()
         {
             return factory.Value.CreateClient(new WebApplicationFactoryClientOptions { AllowAutoRedirect = false });
+        }
+
+        // JumpBLL as the app's container hands it to the controllers.
+        public static JumpBLL Bll()
+        {
+            return factory.Value.Services.CreateScope().ServiceProvider.GetRequiredService<JumpBLL>();
         }
 
         public static async Task<HttpResponseMessage> PostForm(HttpClient client, string url, Dictionary<string, string> form)
