@@ -494,7 +494,7 @@ namespace Jump.MVC6.Controllers
                     workSheet.Cells["D" + count].Value = cal.Str4;
                     workSheet.Cells["E" + count].Value = cal.Str5;
                     workSheet.Cells["F" + count].Value = cal.Str6;
-                    if (cal.Str7 == "1")
+                    if (cal.Str7 == "0")
                     {
                         workSheet.Cells["G" + count].Value = "남자";
                     }
@@ -881,7 +881,7 @@ namespace Jump.MVC6.Controllers
 
 
                 string strDays = "";
-                int nNum = 5;
+                int nNum = 6;
                 foreach (var item in rolls)
                 {
                     workSheet.Cells["A2"].Value = RegStDate1.Substring(0,7) + "월 " + item.Str13 + " 어린이 음악줄넘기교실";
