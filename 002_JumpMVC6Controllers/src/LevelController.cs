@@ -1101,7 +1101,7 @@ namespace Jump.MVC6.Controllers
                         strschool = qry1.MCust_School + " " + qry1.MCust_Year + "학년 이름( " + qry1.MCust_Name + " )";
                     }
 
-                    var MCrf = ctx.MCustTrain.Where(a => a.MCT_Cust.Equals(CustNo)).OrderByDescending(a => a.MCT_Level).ThenBy(a => a.MCT_Date).ThenBy(a => a.MCT_No);
+                    var MCrf = ctx.MCustTrain.Where(a => a.MCT_Cust.Equals(CustNo)).OrderByDescending(a => a.MCT_Level).OrderBy(a => a.MCT_Date).OrderBy(a => a.MCT_No);
                     string grouplv = "";
                     int seqCnt = 0;
                     string strmemo13 = "", strmemo12 = "", strmemo11 = "";

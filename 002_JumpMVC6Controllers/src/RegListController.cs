@@ -387,7 +387,7 @@ namespace Jump.MVC6.Controllers
         {
             using (var jcontext = new Jump.DAL.DataContext.JumpDbContext())
             {
-                var temp = from a in jcontext.MCustTrain.OrderByDescending(a => a.MCT_Number)
+                var temp = from a in jcontext.MCustTrain.OrderByDescending(a => Convert.ToInt32(a.MCT_Number))
                            where a.MCT_Level == sLevel
                            where a.MCT_Pass == "1"
                            select a;
@@ -1760,7 +1760,7 @@ namespace Jump.MVC6.Controllers
                     {
                         string sLevel = t0.MCT_Level;
 
-                        var temp = from a in jcontext.MCustTrain.OrderByDescending(a => a.MCT_Number)
+                        var temp = from a in jcontext.MCustTrain.OrderByDescending(a => Convert.ToInt32(a.MCT_Number))
                                    where a.MCT_Level == sLevel
                                    where a.MCT_Pass == "1"
                                    select a;

@@ -118,10 +118,10 @@ namespace Jump.Tests
             var client = await TestApp.Login();
             int cust = await Member(client, "인증서돌", "LV3");
             await Save(client, cust, "10", "2025-04-05", 55, "2", "", "줄이<br />걸림");
-            string n9 = await Next(client, "9");
-            await Save(client, cust, "9", "2025-04-12", 85, "1", n9);
             string n10 = await Next(client, "10");
             await Save(client, cust, "10", "2025-04-25", 90, "1", n10);
+            string n9 = await Next(client, "9");
+            await Save(client, cust, "9", "2025-05-12", 85, "1", n9);
 
             // The page's 인증서 button of 10급: ViewExcel, then DownloadView with the fileName it returns.
             var made = await TestApp.Json(client, "/Level/ViewExcel", new Dictionary<string, string>
@@ -144,13 +144,13 @@ namespace Jump.Tests
             Assert.Equal("인증서돌급수카드.xlsx", name);
             var card = await TestApp.Xlsx(client, "/Level/DownloadView1?fileName=" + System.Uri.EscapeDataString(name));
             Assert.Equal("한빛초 2학년 이름( 인증서돌 )", card.Cells["D4"].Text);
-            Assert.StartsWith("시작일: 2025년 04월", card.Cells["A4"].Text);
+            Assert.Equal("시작일: 2025년 04월 05일", card.Cells["A4"].Text);
             Assert.Equal("재", card.Cells["C6"].Text);
             Assert.Equal("25.04.05", card.Cells["C7"].Text);
             Assert.Equal("90", card.Cells["D6"].Text);
             Assert.Equal("25.04.25", card.Cells["D7"].Text);
             Assert.Equal("85", card.Cells["C8"].Text);
-            Assert.Equal("25.04.12", card.Cells["C9"].Text);
+            Assert.Equal("25.05.12", card.Cells["C9"].Text);
             Assert.Equal("줄이\n걸림\n", card.Cells["F6"].Text);
         }
     }
