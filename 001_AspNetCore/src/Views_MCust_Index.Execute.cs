@@ -224,7 +224,7 @@ namespace AspNetCore
                     WriteLiteral("</td><td>");
                     Write(reg.MCR_Week);
                     WriteLiteral("</td><td>");
-                    Input("sDate", reg.MCR_AmtDate, " type=\"date\"");
+                    Input("sDate", reg.MCR_AmtDate, " type=\"date\" required");
                     WriteLiteral("</td><td>");
                     Input("sAmt", reg.MCR_Amt, " type=\"number\" step=\"any\"");
                     WriteLiteral("</td><td>");

@@ -1019,7 +1019,7 @@ namespace Jump.MVC6.Controllers
                             level = sLevel + " 급";
                         }
 
-                        if (qry.MCust_Bir.Length == 10)
+                        if (qry.MCust_Bir?.Length == 10)
                         {
                             birdate = qry.MCust_Bir.Substring(0, 4) + " ." + qry.MCust_Bir.Substring(5, 2) + " ." + qry.MCust_Bir.Substring(8, 2);
                         }
@@ -1101,7 +1101,8 @@ namespace Jump.MVC6.Controllers
                         strschool = qry1.MCust_School + " " + qry1.MCust_Year + "학년 이름( " + qry1.MCust_Name + " )";
                     }
 
-                    var MCrf = ctx.MCustTrain.Where(a => a.MCT_Cust.Equals(CustNo)).OrderByDescending(a => a.MCT_Level).OrderBy(a => a.MCT_Date).OrderBy(a => a.MCT_No);
+                    var MCrf = ctx.MCustTrain.Where(a => a.MCT_Cust.Equals(CustNo)).OrderByDescending(a => a.MCT_Level).ThenBy(a => a.MCT_Date).ThenBy(a => a.MCT_No);
+                    string firstDate = MCrf.Min(a => a.MCT_Date);
                     string grouplv = "";
                     int seqCnt = 0;
                     string strmemo13 = "", strmemo12 = "", strmemo11 = "";
@@ -1182,7 +1183,7 @@ namespace Jump.MVC6.Controllers
                         {
                             if (strsday == "")
                             {
-                                strsday = "시작일: " + tr.MCT_Date.Substring(0, 4) + "년 " + tr.MCT_Date.Substring(5, 2) + "월 " + tr.MCT_Date.Substring(8, 2) + "일";
+                                strsday = "시작일: " + firstDate.Substring(0, 4) + "년 " + firstDate.Substring(5, 2) + "월 " + firstDate.Substring(8, 2) + "일";
                             }
                             if (grouplv != tr.MCT_Level)
                             {

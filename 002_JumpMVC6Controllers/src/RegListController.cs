@@ -719,7 +719,8 @@ namespace Jump.MVC6.Controllers
                     }
 
                     //급수정보
-                    var MCustTrains = jcontext.MCustTrain.Where(a => a.MCT_Cust.Equals(CustNo)).OrderByDescending(a => a.MCT_Level).OrderBy(a => a.MCT_Date).OrderBy(a => a.MCT_No);
+                    var MCustTrains = jcontext.MCustTrain.Where(a => a.MCT_Cust.Equals(CustNo)).OrderByDescending(a => a.MCT_Level).ThenBy(a => a.MCT_Date).ThenBy(a => a.MCT_No);
+                    string firstDate = MCustTrains.Min(a => a.MCT_Date);
 
                     string tMCTLevel = "";
                     int tlevel = 0;
@@ -815,7 +816,7 @@ namespace Jump.MVC6.Controllers
                     {
                         if (pdate == "")
                         {
-                            pdate = "시작일: " + row.MCT_Date.Substring(0, 4) + "년 " + row.MCT_Date.Substring(5, 2) + "월 " + row.MCT_Date.Substring(8, 2) + "일";
+                            pdate = "시작일: " + firstDate.Substring(0, 4) + "년 " + firstDate.Substring(5, 2) + "월 " + firstDate.Substring(8, 2) + "일";
                         }
 
                         if (tMCTLevel != row.MCT_Level)
@@ -1376,7 +1377,7 @@ namespace Jump.MVC6.Controllers
                             sPagePosition3 = sLevel + " 급";
                         }
 
-                        if (t1.MCust_Bir.Length == 10)
+                        if (t1.MCust_Bir?.Length == 10)
                         {
                             sPagePosition2 = t1.MCust_Bir.Substring(0, 4) + " ." + t1.MCust_Bir.Substring(5, 2) + " ." + t1.MCust_Bir.Substring(8, 2);
                         }

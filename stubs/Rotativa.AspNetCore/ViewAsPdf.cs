@@ -15,7 +15,6 @@ namespace Rotativa.AspNetCore
 {
     public class ViewAsPdf : ActionResult
     {
-        public string ViewName { get; set; }
         public object Model { get; set; }
         public Options.Orientation? PageOrientation { get; set; }
         public Options.Size? PageSize { get; set; }
@@ -34,7 +33,7 @@ namespace Rotativa.AspNetCore
         private async Task<string> RenderViewAsync(ActionContext context)
         {
             var services = context.HttpContext.RequestServices;
-            string viewName = ViewName ?? context.RouteData.Values["action"].ToString();
+            string viewName = context.RouteData.Values["action"].ToString();
 
             ViewEngineResult found = services.GetRequiredService<ICompositeViewEngine>().FindView(context, viewName, false);
             if (!found.Success)

@@ -69,6 +69,7 @@ namespace Jump.Tests
             InOrder(page, "이하늘", "홍누리");
             Assert.DoesNotContain("김바다", page);
             Assert.Contains("<option value=\"CU1\" selected=\"selected\">고객반A</option>", page);
+            Assert.DoesNotContain("<option value=\"Level\"", page); // 회원리스트는 급수로 정렬하지 않는다
 
             await TestApp.Json(client, "/Customer/ExportExcel", Q("CustSchool=" + School + "&CustOrderby1=Name"));
             var ws = await TestApp.Xlsx(client, "/Customer/Download");

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using System.Net.Http;
@@ -9,10 +10,10 @@ namespace Jump.Tests
     // Level/Index?CustID=: a member's tries per level (three rows), the certificate and the level card.
     public class LevelTests
     {
-        private static async Task<int> Member(HttpClient client, string name, string edu)
+        private static async Task<int> Member(HttpClient client, string name, string edu, string bir = "2016-03-04")
         {
             await TestApp.AddEdu(client, edu, "급수반" + edu, 50000);
-            int cust = await TestApp.AddCust(client, name, school: "한빛초", year: "2", bir: "2016-03-04");
+            int cust = await TestApp.AddCust(client, name, school: "한빛초", year: "2", bir: bir);
             await TestApp.AddReg(client, cust, edu, "2025-04-01", 50000, 0);
             return cust;
         }
@@ -152,6 +153,58 @@ namespace Jump.Tests
             Assert.Equal("85", card.Cells["C8"].Text);
             Assert.Equal("25.05.12", card.Cells["C9"].Text);
             Assert.Equal("줄이\n걸림\n", card.Cells["F6"].Text);
+        }
+
+        // The certificate and the card from both screens: the level screen's (Level) and the evaluation list's (RegList).
+        private static async Task<OfficeOpenXml.ExcelWorksheet> Download(HttpClient client, string screen, string make, string download, Dictionary<string, string> query)
+        {
+            var made = await TestApp.Json(client, "/" + screen + "/" + make, query);
+            string name = made.GetProperty(screen == "Level" ? "fileName" : "fName").GetString();
+            return await TestApp.Xlsx(client, "/" + screen + "/" + download + "?fileName=" + System.Uri.EscapeDataString(name));
+        }
+
+        [Fact]
+        public async Task Certificate_of_a_member_saved_without_a_birth_date_leaves_it_blank()
+        {
+            var client = await TestApp.Login();
+            int cust = await Member(client, "박서준", "LV4", "");
+            string n10 = await Next(client, "10");
+            await Save(client, cust, "10", "2025-04-20", 80, "1", n10);
+            foreach (string screen in new[] { "Level", "RegList" })
+            {
+                var cert = await Download(client, screen, "ViewExcel", "DownloadView", new Dictionary<string, string>
+                {
+                    { "CustNo", cust.ToString() }, { "sNumber", n10 }, { "sDate", "2025-04-20" }, { "sLevel", "10" }
+                });
+                Assert.Equal("제  10 급 - " + n10 + " 호", cert.Cells["J10"].Text);
+                Assert.Equal("박 서 준", cert.Cells["J12"].Text);
+                Assert.Equal("", cert.Cells["J13"].Text);
+                Assert.Equal("2025년 04월 20일", cert.Cells["N19"].Text);
+            }
+        }
+
+        [Fact]
+        public async Task Card_keeps_each_try_and_the_earliest_start_after_a_test_is_entered_again_earlier()
+        {
+            var client = await TestApp.Login();
+            int cust = await Member(client, "다시입력", "LV5");
+            await Save(client, cust, "10", "2025-03-18", 55, "2", "");
+            string n10 = await Next(client, "10");
+            await Save(client, cust, "10", "2025-04-12", 90, "1", n10);
+            await Save(client, cust, "9", "2025-05-10", 85, "1", await Next(client, "9"));
+
+            // The edit form keeps the date: the 03-18 try is deleted and entered again as 03-08.
+            int late = No(Row(await TestApp.Page(client, "/Level/Index?CustID=" + cust), 1)[0]);
+            await TestApp.Json(client, "/Level/Del_Level", new Dictionary<string, string> { { "CTNo", late.ToString() } });
+            await Save(client, cust, "10", "2025-03-08", 55, "2", "");
+
+            foreach (string screen in new[] { "Level", "RegList" })
+            {
+                var card = await Download(client, screen, "ViewXls", "DownloadView1", new Dictionary<string, string> { { "CustNo", cust.ToString() } });
+                Assert.Equal("시작일: 2025년 03월 08일", card.Cells["A4"].Text);
+                Assert.Equal(new[] { "재", "25.03.08", "90", "25.04.12", "85", "25.05.10" },
+                    new[] { "C6", "C7", "D6", "D7", "C8", "C9" }.Select(c => card.Cells[c].Text));
+            }
         }
     }
 }

@@ -34,11 +34,14 @@ namespace Jump.Tests
             string all = await TestApp.Page(admin, "/Sawon/SawonView");
             Assert.Contains("김대리", all);
             Assert.Contains("관리자", all);
+            Assert.Contains("/Sawon/SawonDel?", all);
 
             var kim = await TestApp.Login("kim", "pw2");
             string own = await TestApp.Page(kim, "/Sawon/SawonView");
             Assert.Contains("김대리", own);
             Assert.DoesNotContain("관리자", own);
+            Assert.DoesNotContain("/Sawon/SawonDel?", own);
+            Assert.DoesNotContain("href=\"/Sawon/SawonAdd\"", own);
             Assert.DoesNotContain("value=\"0\"", await TestApp.Page(kim, "/Sawon/SawonAdd?SawonID=" + no));
 
             await admin.GetAsync("/Sawon/SawonDel?sawonNo=" + no);

@@ -14,6 +14,11 @@ function fields(el) {
     return p;
 }
 
+// 행의 입력값을 폼을 보낼 때처럼 검사한다 (required, pattern): 틀린 칸이 있으면 브라우저의 글을 보이고 false
+function valid(row) {
+    return [...row.querySelectorAll('input[name], select[name]')].every(e => e.reportValidity());
+}
+
 // 결과의 r이 success이면 then, 아니면 그 글을 보여 준다.
 async function run(url, params, then) {
     const data = await getJson(url, params);
@@ -32,13 +37,13 @@ document.addEventListener('click', e => {
     const p = fields(b.closest('tr, form'));
     switch (b.dataset.act) {
         case 'edu-save':
-            run('/MCust/Save_Edu', p, reload);
+            if (valid(b.closest('tr'))) run('/MCust/Save_Edu', p, reload);
             break;
         case 'edu-del':
             if (confirm('에듀를 삭제합니다.')) run('/MCust/Del_Edu', { eNo: p.eNo }, reload);
             break;
         case 'reg-save':
-            run('/MCust/Modify_Reg', { sNo: p.sNo, sCode: p.sCode, sDate: p.sDate, sAmt: p.sAmt, sMisu: p.sMisu, sMemo: p.sMemo }, reload);
+            if (valid(b.closest('tr'))) run('/MCust/Modify_Reg', { sNo: p.sNo, sCode: p.sCode, sDate: p.sDate, sAmt: p.sAmt, sMisu: p.sMisu, sMemo: p.sMemo }, reload);
             break;
         case 'reg-del':
             if (confirm('등록을 삭제합니다.')) run('/MCust/Del_Reg', { eNo: p.sNo }, reload);
