@@ -20,7 +20,8 @@ builder.Services.AddControllersWithViews();
 // 한글을 &#x...; 로 바꾸지 않고 그대로 쓴다.
 builder.Services.Configure<WebEncoderOptions>(o => o.TextEncoderSettings = new TextEncoderSettings(UnicodeRanges.All));
 builder.Services.AddDistributedMemoryCache();
-builder.Services.AddSession();
+// 다른 사이트에서 온 요청(링크, 폼)에는 세션 쿠키를 싣지 않는다: 로그인한 사용자를 꾀어 지우거나 바꾸게 할 수 없다.
+builder.Services.AddSession(o => o.Cookie.SameSite = Microsoft.AspNetCore.Http.SameSiteMode.Strict);
 builder.Services.AddScoped<IJumpDAL, JumpDAL>();
 builder.Services.AddScoped<JumpBLL>();
 

@@ -53,6 +53,22 @@ namespace Jump.MVC6.Controllers
             _custList = custList;
         }
 
+        // 로그인하지 않은 요청은 로그인 화면으로 보낸다. 내보낸 파일은 세션마다 따로 둔다.
+        public override void OnActionExecuting(Microsoft.AspNetCore.Mvc.Filters.ActionExecutingContext context)
+        {
+            if (HttpContext.Session.GetInt32("USE_LOGIN_KEY") == null)
+            {
+                context.Result = RedirectToAction("Login", "Account");
+            }
+            string session = "." + HttpContext.Session.Id;
+            _filePath += session;
+            _filePath1 += session;
+            _filePath2 += session;
+            _filePath3 += session;
+            _filePath4 += session;
+            _viewPath1 += session;
+        }
+
         // GET: /<controller>/
         public IActionResult Index(string gubun, string CustName, string CustTel, string CustMemo,
             string CustEdu, string CustSchool, string CustYear, string CustMisu,
@@ -918,7 +934,7 @@ namespace Jump.MVC6.Controllers
                             }
                         }
                     }
-                    strDays = strDays.Substring(0, strDays.Length - 1);
+                    strDays = strDays.TrimEnd(',');
 
                     workSheet.Cells["A7"].Value = item.Str13 + " / " + strDays + " " + item.Str15;
                     workSheet.Cells["A41"].Value = item.Str13 + " / " + strDays + " " + item.Str15;
@@ -970,7 +986,7 @@ namespace Jump.MVC6.Controllers
                     strDays = "";
                 }
 
-                excelPackage.SaveAs(existingFile);
+                excelPackage.SaveAs(new FileInfo(_viewPath1));
 
                 String fileName = tmpRegDate1 + "출석부.xlsx";
                 string strMsg;
@@ -985,6 +1001,7 @@ namespace Jump.MVC6.Controllers
         public ActionResult Download5(string fileName)
         {
             var fileBytes = System.IO.File.ReadAllBytes(_viewPath1);
+            System.IO.File.Delete(_viewPath1);
 
             return File(fileBytes, "application/vnd.ms-excel", fileName);
         }

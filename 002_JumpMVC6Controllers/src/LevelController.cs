@@ -32,6 +32,17 @@ namespace Jump.MVC6.Controllers
             _viewPath1 = string.Format("{0}/{1}", _hostingEnvironment.WebRootPath, "/css/" + _viewName1);
         }
 
+        // 로그인하지 않은 요청은 로그인 화면으로 보낸다. 내보낸 파일은 세션마다 따로 둔다.
+        public override void OnActionExecuting(Microsoft.AspNetCore.Mvc.Filters.ActionExecutingContext context)
+        {
+            if (HttpContext.Session.GetInt32("USE_LOGIN_KEY") == null)
+            {
+                context.Result = RedirectToAction("Login", "Account");
+            }
+            _viewPath += "." + HttpContext.Session.Id;
+            _viewPath1 += "." + HttpContext.Session.Id;
+        }
+
         public IActionResult Index(int CustID)
         {
             if (HttpContext.Session.GetInt32("USE_LOGIN_KEY") == null)
@@ -109,13 +120,18 @@ namespace Jump.MVC6.Controllers
 
         public JsonResult Save_Level(int CTLevel, string CTDate, double CTHap, string CTPass, string CTAmtDate, double CTAmt, string CTNumber, string CTMemo, int CustID, int CTNo)
         {
+            if (CTPass == "1" && !int.TryParse(CTNumber, out _))
+            {
+                var resulst = new { data = 0, result = "fail" };
+                return Json(resulst);
+            }
             if (CTNo == 0)
             {
                 using (JumpDbContext ctx = new JumpDbContext())
                 {
                     var query1 = ctx.MCustReg.Join(ctx.MCustomer, s => s.MCR_Cust, a => a.MCust_ID, (s, a) => new { s1 = s, a1 = a }).Distinct();
                     query1 = query1.OrderByDescending(s => s.s1.MCR_StDate);
-                    query1 = query1.Where(s => s.s1.MCR_StDate.Substring(0, 7).CompareTo(CTDate.Substring(0, 7)) >= 0);
+                    query1 = query1.Where(s => s.s1.MCR_StDate.Substring(0, 7).CompareTo(CTDate.Substring(0, 7)) <= 0);
                     query1 = query1.Where(s => s.s1.MCR_Cust == CustID);
 
                     string reCode = "";
@@ -1073,7 +1089,7 @@ namespace Jump.MVC6.Controllers
                     workSheet.Cells["N19"].Value = korDate;
                     workSheet.Cells["N25"].Value = engDate;
 
-                    package.SaveAs(fi1);
+                    package.SaveAs(new FileInfo(_viewPath));
                     var resulst = new { FileName = strname + "급수인증서.xlsx", Errors = "you can return the errors here!" };
                     return Json(resulst);
                 }
@@ -1634,7 +1650,7 @@ namespace Jump.MVC6.Controllers
                     workSheet.Cells["F8"].Value = strmemo9;
                     workSheet.Cells["F6"].Style.WrapText = true;
                     workSheet.Cells["F6"].Value = strmemo10;
-                    package.SaveAs(fi1);
+                    package.SaveAs(new FileInfo(_viewPath1));
                     FileN = FileN + "급수카드.xlsx";
 
                     var resulst = new { FileName = FileN, Errors = "you can return the errors here!" };
@@ -1647,6 +1663,7 @@ namespace Jump.MVC6.Controllers
         public ActionResult DownloadView(string fileName)
         {
             byte[] contents = System.IO.File.ReadAllBytes(_viewPath);
+            System.IO.File.Delete(_viewPath);
             return File(contents, "application/vnd.ms-excel", fileName);
         }
 
@@ -1654,6 +1671,7 @@ namespace Jump.MVC6.Controllers
         public ActionResult DownloadView1(string fileName)
         {
             byte[] contents = System.IO.File.ReadAllBytes(_viewPath1);
+            System.IO.File.Delete(_viewPath1);
             return File(contents, "application/vnd.ms-excel", fileName);
         }
     }

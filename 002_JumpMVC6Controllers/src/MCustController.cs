@@ -19,6 +19,7 @@ namespace Jump.MVC6.Controllers
         public readonly IHostingEnvironment _hostingEnvironment;
         public string _viewPath, _viewName;
         private readonly JumpBLL _custList;
+        private static readonly object _idLock = new object();
 
 
         [Obsolete]
@@ -28,6 +29,16 @@ namespace Jump.MVC6.Controllers
             _viewName = "MCust.xlsx";
             _viewPath = string.Format("{0}/{1}", _hostingEnvironment.WebRootPath, "/css/" + _viewName);
             _custList = custList;
+        }
+
+        // 로그인하지 않은 요청은 로그인 화면으로 보낸다. 내보낸 파일은 세션마다 따로 둔다.
+        public override void OnActionExecuting(Microsoft.AspNetCore.Mvc.Filters.ActionExecutingContext context)
+        {
+            if (HttpContext.Session.GetInt32("USE_LOGIN_KEY") == null)
+            {
+                context.Result = RedirectToAction("Login", "Account");
+            }
+            _viewPath += "." + HttpContext.Session.Id;
         }
         public IActionResult Index(string xGubun, string FindStr, string CustEdu, string Gubun, int CustID, string CustName)
         {
@@ -73,6 +84,7 @@ namespace Jump.MVC6.Controllers
                     if (mCustomer.MCustSave.MCust_ID <= 0)
                     {
 
+                        lock (_idLock)
                         using (var db = new JumpDbContext())
                         {
                             var maxBid = db.MCustomer.Where(a => a.MCust_ID == db.MCustomer.Max(b => b.MCust_ID));
@@ -109,6 +121,7 @@ namespace Jump.MVC6.Controllers
         {
             if (CustID == 0)
             {
+                lock (_idLock)
                 using (var db = new JumpDbContext())
                 {
                     var maxBid = db.MCustomer.Where(a => a.MCust_ID == db.MCustomer.Max(b => b.MCust_ID));
@@ -1412,6 +1425,8 @@ namespace Jump.MVC6.Controllers
 
                     list = list.OrderBy(m => m.MCR_StDate);
 
+                    list = list.Where(m => m.MCR_StDate.Substring(0, 7).CompareTo(oDate) >= 0);
+
                     if (CustNo > 0)
                     {
                         list = list.Where(m => m.MCR_Cust.Equals(CustNo));
@@ -1951,7 +1966,7 @@ namespace Jump.MVC6.Controllers
                         }
                     }
 
-                    package.SaveAs(path);
+                    package.SaveAs(new FileInfo(_viewPath));
                     var fileName = CustName + "개별관리대장.xlsx";
                     var errors = "you can return the errors here!";
 
@@ -1986,6 +2001,7 @@ namespace Jump.MVC6.Controllers
         {
             /*  현재 파일을 읽음. */
             byte[] fileBytes = System.IO.File.ReadAllBytes(_viewPath);
+            System.IO.File.Delete(_viewPath);
 
             return File(fileBytes, "application/vnd.ms-excel", fileName);
         }

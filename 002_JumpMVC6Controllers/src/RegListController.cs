@@ -65,6 +65,23 @@ namespace Jump.MVC6.Controllers
             _custList = custList;
         }
 
+        // 로그인하지 않은 요청은 로그인 화면으로 보낸다. 내보낸 파일은 세션마다 따로 둔다.
+        public override void OnActionExecuting(Microsoft.AspNetCore.Mvc.Filters.ActionExecutingContext context)
+        {
+            if (HttpContext.Session.GetInt32("USE_LOGIN_KEY") == null)
+            {
+                context.Result = RedirectToAction("Login", "Account");
+            }
+            string session = "." + HttpContext.Session.Id;
+            _filePath += session;
+            _filePath1 += session;
+            _filePath3 += session;
+            _filePath5 += session;
+            _viewPath += session;
+            _viewPath1 += session;
+            _viewPath2 += session;
+        }
+
         //
         // GET: /RegList/Index
         public IActionResult Index(string gubun, string RegDate1, string RegDate2, string CustName, string CustTel, string CustEdu, string CustSchool, string CustPass, string CustLevel, string CustOrderby1, string CustOrderby2)
@@ -407,6 +424,12 @@ namespace Jump.MVC6.Controllers
 
         public JsonResult Save_Level(int CTLevel, string CTDate, double CTHap, string CTPass, string CTAmtDate, double CTAmt, string CTNumber, string CTMemo, int CustID, int CTNo)
         {
+            if (CTPass == "1" && !int.TryParse(CTNumber, out _))
+            {
+                var t0 = new { strCode = 0, strReturn = "fail" };
+
+                return Json(t0);
+            }
             if (CTNo == 0)
             {
                 using (var jcontext = new Jump.DAL.DataContext.JumpDbContext())
@@ -417,7 +440,7 @@ namespace Jump.MVC6.Controllers
                             select new { one = s, two = a };
 
                     q = q.Distinct().OrderByDescending(s => s.one.MCR_StDate)
-                    .Where(s => (s.one.MCR_StDate.Substring(0, 7).CompareTo(CTDate.Substring(0, 7)) >= 0))
+                    .Where(s => (s.one.MCR_StDate.Substring(0, 7).CompareTo(CTDate.Substring(0, 7)) <= 0))
                      .Where(s => (s.one.MCR_Cust == CustID));
 
                     string vMCT_Code = "";
@@ -1296,7 +1319,7 @@ namespace Jump.MVC6.Controllers
                     myWorksheet1.Cells["F6"].Value = mMemo;
                 }
 
-                pck.SaveAs(_fileName);
+                pck.SaveAs(new FileInfo(_viewPath1));
                 string tfname = sCustName + "급수카드.xlsx";
                 result = "you can return the errors here!";
 
@@ -1310,6 +1333,7 @@ namespace Jump.MVC6.Controllers
         public ActionResult DownloadView1(string fileName)
         {
             byte[] bytes = System.IO.File.ReadAllBytes(_viewPath1);
+            System.IO.File.Delete(_viewPath1);
             return File(bytes, "application/vnd.ms-excel", fileName);
         }
 
@@ -1436,7 +1460,7 @@ namespace Jump.MVC6.Controllers
                     }
                 }
 
-                pck.SaveAs(_fileName);
+                pck.SaveAs(new FileInfo(_viewPath));
                 tfName = sCustName + "급수인증서.xlsx";
                 result = "you can return the errors here!";
 
@@ -1449,6 +1473,7 @@ namespace Jump.MVC6.Controllers
         public ActionResult DownloadView(string fileName)
         {
             byte[] bytes = System.IO.File.ReadAllBytes(_viewPath);
+            System.IO.File.Delete(_viewPath);
             return File(bytes, "application/vnd.ms-excel", fileName);
         }
 
@@ -1559,7 +1584,7 @@ namespace Jump.MVC6.Controllers
                 }
 
 
-                pck.SaveAs(_fileName);
+                pck.SaveAs(new FileInfo(_viewPath2));
                 string tfname = sDate + "월급수평가표.xlsx";
                 string result = "you can return the errors here!";
 
@@ -1573,6 +1598,7 @@ namespace Jump.MVC6.Controllers
         public ActionResult DownloadView2(string fileName)
         {
             byte[] bytes = System.IO.File.ReadAllBytes(_viewPath2);
+            System.IO.File.Delete(_viewPath2);
             return File(bytes, "application/vnd.ms-excel", fileName);
         }
 

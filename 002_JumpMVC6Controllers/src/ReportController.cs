@@ -23,6 +23,15 @@ namespace Jump.MVC6.Controllers
             this._custList = custList;
         }
 
+        // 로그인하지 않은 요청은 로그인 화면으로 보낸다.
+        public override void OnActionExecuting(Microsoft.AspNetCore.Mvc.Filters.ActionExecutingContext context)
+        {
+            if (HttpContext.Session.GetInt32("USE_LOGIN_KEY") == null)
+            {
+                context.Result = RedirectToAction("Login", "Account");
+            }
+        }
+
         public IActionResult MCustomer(string CustName, string CustTel, string CustMemo, string CustEdu, string CustSchool, string CustYear, string CustMisu, string CustAddr, string CustOrderby1, string CustOrderby2, string CustGubun)
         {
             string footerLeftRight = "--footer-center \"줄넘기협회   Page: [page] / [toPage]\" --footer-font-size \"9\" --footer-spacing 1 --footer-font-name \"나눔고딕\"";

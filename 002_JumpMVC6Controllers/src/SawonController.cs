@@ -55,6 +55,11 @@ namespace Jump.MVC6.Controllers
             {
                 return RedirectToAction("Login", "Account");
             }
+            // 레벨 "0"이 아니면 자기 계정만 연다
+            if (HttpContext.Session.GetString("USE_LOGIN_LEVEL") != "0" && SawonID != HttpContext.Session.GetInt32("USE_LOGIN_KEY"))
+            {
+                return RedirectToAction("SawonView", "Sawon");
+            }
 
             if (HttpContext.Session.GetString("USE_LOGIN_LEVEL") == "0")
             { ViewBag.SawonLevel = "0"; }
@@ -83,11 +88,17 @@ namespace Jump.MVC6.Controllers
         }
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public IActionResult SawonAdd(Jump.Model.Code_Sawon code_sawon)
         {
             if (HttpContext.Session.GetInt32("USE_LOGIN_KEY") == null)
             {
                 return RedirectToAction("Login", "Account");
+            }
+            // 레벨 "0"이 아니면 자기 계정만, 자기 레벨 그대로 바꾼다
+            else if (HttpContext.Session.GetString("USE_LOGIN_LEVEL") != "0" && (code_sawon.Sawon_No != HttpContext.Session.GetInt32("USE_LOGIN_KEY") || code_sawon.Sawon_Level != HttpContext.Session.GetString("USE_LOGIN_LEVEL")))
+            {
+                return RedirectToAction("SawonView", "Sawon");
             }
             else
             {
@@ -119,6 +130,8 @@ namespace Jump.MVC6.Controllers
 
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public IActionResult SawonDel(int sawonNo)
         {
             if (HttpContext.Session.GetInt32("USE_LOGIN_KEY") == null)
@@ -127,7 +140,7 @@ namespace Jump.MVC6.Controllers
             }
             else
             {
-                if (sawonNo > 0)
+                if (sawonNo > 0 && HttpContext.Session.GetString("USE_LOGIN_LEVEL") == "0")
                 {
                     bool sawon = _sawonList.Delete_Sawon(sawonNo);
                 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Net;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -26,6 +27,21 @@ namespace Jump.Tests
 
             var screen = await client.GetAsync("/MCust/Index");
             Assert.Contains("/Account/Login", screen.Headers.Location.OriginalString);
+        }
+
+        [Fact]
+        public async Task Without_login_the_actions_behind_the_screens_go_to_the_login_and_change_nothing()
+        {
+            int cust = await TestApp.AddCust(await TestApp.Login(), "로그인없이");
+            var client = TestApp.Anonymous();
+            foreach (var url in new[] { "/Customer/AddReg?TStDate=2031-05-01&TCode=X&TTime=&TWeek=&TAmt=50000&TCust=" + cust, "/Customer/ExportExcel",
+                "/MCust/Del_Cust?CustID=" + cust, "/Level/Max_MCT?sLevel=10", "/RegList/Find_Cust?FindStr=", "/Report/MCustomer" })
+            {
+                var res = await client.GetAsync(url);
+                Assert.Equal(HttpStatusCode.Redirect, res.StatusCode);
+                Assert.Contains("/Account/Login", res.Headers.Location.OriginalString);
+            }
+            Assert.Equal(0, await TestApp.Misu(cust));
         }
     }
 }

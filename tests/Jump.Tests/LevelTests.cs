@@ -111,6 +111,14 @@ namespace Jump.Tests
             await Save(client, cust, "13", "2025-04-06", 80, "1", a.ToString());
             await Save(client, cust, "13", "2025-04-07", 50, "2", "");
             Assert.Equal((a + 2).ToString(), await Next(client, "13"));
+
+            // A pass needs its number: one without is refused, and the next number stays.
+            var refused = await TestApp.Json(client, "/Level/Save_Level", new Dictionary<string, string>
+            {
+                { "CTLevel", "13" }, { "CTDate", "2025-04-08" }, { "CTPass", "1" }, { "CTNumber", "" }, { "CustID", cust.ToString() }, { "CTNo", "0" }
+            });
+            Assert.Equal("fail", refused.GetProperty("result").GetString());
+            Assert.Equal((a + 2).ToString(), await Next(client, "13"));
         }
 
         [Fact]
@@ -180,6 +188,30 @@ namespace Jump.Tests
                 Assert.Equal("박 서 준", cert.Cells["J12"].Text);
                 Assert.Equal("", cert.Cells["J13"].Text);
                 Assert.Equal("2025년 04월 20일", cert.Cells["N19"].Text);
+            }
+        }
+
+        [Fact]
+        public async Task Two_users_making_certificates_at_once_each_download_their_own()
+        {
+            var one = await TestApp.Login();
+            var two = await TestApp.Login();
+            int first = await Member(one, "첫사용자", "LV6");
+            int second = await Member(two, "둘사용자", "LV7");
+            foreach (string screen in new[] { "Level", "RegList" })
+            {
+                foreach (var (client, cust) in new[] { (one, first), (two, second) })
+                {
+                    await TestApp.Json(client, "/" + screen + "/ViewExcel", new Dictionary<string, string>
+                    {
+                        { "CustNo", cust.ToString() }, { "sNumber", "1" }, { "sDate", "2025-04-20" }, { "sLevel", "10" }
+                    });
+                }
+                foreach (var (client, name) in new[] { (one, "첫 사 용 자"), (two, "둘 사 용 자") })
+                {
+                    var cert = await TestApp.Xlsx(client, "/" + screen + "/DownloadView?fileName=x.xlsx");
+                    Assert.Equal(name, cert.Cells["J12"].Text);
+                }
             }
         }
 

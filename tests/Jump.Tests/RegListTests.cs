@@ -75,7 +75,8 @@ public class RegListTests
         Assert.Equal("success", await Save(c, a, "10", "2030-03-15", 80, "1", n, "잘함<br />박자 좋음"));
         Assert.Equal("success", await Save(c, b, "10", "2030-03-15", 50, "2"));
         Assert.Equal("success", await Save(c, d, "9", "2030-03-20", 70, "1", await Next(c, "9")));
-        Assert.Equal("fail", await Save(c, a, "9", "2030-04-20", 70, "1", 1)); // 4월 등록 없음
+        Assert.Equal("fail", await Save(c, a, "9", "2030-02-20", 70, "1", 1)); // 2월까지 시작한 등록 없음
+        Assert.Equal("fail", await Save(c, a, "9", "2030-03-20", 70, "1")); // 합격인데 일련번호 없음
 
         string F = "Index?gubun=1&RegDate1=2030-03-01&RegDate2=2030-03-31";
         string page = await P(c, F + "&CustEdu=RLA&CustPass=1");
