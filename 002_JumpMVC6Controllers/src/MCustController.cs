@@ -324,6 +324,16 @@ namespace Jump.MVC6.Controllers
                 {
                     var mEdu = db.MCodeItem.SingleOrDefault(s => s.MC_No == eNo);
 
+                    if (db.MCodeItem.Any(s => s.MC_Code == eCode && s.MC_No != eNo))
+                    {
+                        var JItem = new
+                        {
+                            MCode_No = 0,
+                            r = "동일한 에듀 코드가 존재합니다."
+                        };
+                        return Json(JItem);
+                    }
+
                     if (mEdu != null)
                     {
                         mEdu.MC_Code = eCode;
@@ -1425,7 +1435,7 @@ namespace Jump.MVC6.Controllers
 
                     list = list.OrderBy(m => m.MCR_StDate);
 
-                    list = list.Where(m => m.MCR_StDate.Substring(0, 7).CompareTo(oDate) >= 0);
+                    list = list.Where(m => m.MCR_StDate.Substring(0, 4).CompareTo(oDate.Substring(0, 4)) > 0);
 
                     if (CustNo > 0)
                     {

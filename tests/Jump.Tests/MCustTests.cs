@@ -65,6 +65,8 @@ namespace Jump.Tests
             Assert.Equal("success", r.GetProperty("r").GetString());
             page = await TestApp.Page(client, "/MCust/Index");
             Assert.Contains("<option value=\"MCA2\">관리반2바뀜</option>", page);
+            var taken = await TestApp.Json(client, "/MCust/Save_Edu", new Dictionary<string, string> { { "eCode", "MCA1" }, { "eName", "관리반2바뀜" }, { "eAmt", "70000" }, { "eTime", "17:00" }, { "eMon", "0101000" }, { "eNo", no } });
+            Assert.Equal("동일한 에듀 코드가 존재합니다.", taken.GetProperty("r").GetString());
 
             var amt = await TestApp.Json(client, "/MCust/Edu_Amt", new Dictionary<string, string> { { "eCode", "MCA2" } });
             Assert.Equal(70000, amt.GetProperty("edu_Amt").GetDouble());
