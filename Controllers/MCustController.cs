@@ -184,27 +184,27 @@ namespace Jump.MVC6.Controllers
             {
                 using (var db = new JumpDbContext())
                 {
-                    var mEdu = db.MCustomer.SingleOrDefault(s => s.MCust_ID == CustID);
+                    var mCust = db.MCustomer.SingleOrDefault(s => s.MCust_ID == CustID);
 
-                    if (mEdu != null)
+                    if (mCust != null)
                     {
-                        mEdu.MCust_Addr1 = CustAddr1;
-                        mEdu.MCust_Addr2 = CustAddr2;
-                        mEdu.MCust_Bir = CustBir;
-                        mEdu.MCust_HTel = CustTel1;
-                        mEdu.MCust_Memo1 = CustMemo1;
-                        mEdu.MCust_Memo2 = CustMemo2;
-                        mEdu.MCust_Name = CustName;
-                        mEdu.MCust_PTel = CustTel2;
-                        mEdu.MCust_School = CustSchool;
-                        mEdu.MCust_Sex = CustSex;
-                        mEdu.MCust_TelMemo1 = CustTelMemo1;
-                        mEdu.MCust_TelMemo2 = CustTelMemo2;
-                        mEdu.MCust_Year = CustYear;
-                        mEdu.MCust_Zip = CustZip;
-                        mEdu.MCust_Gubun = CustGubun;
+                        mCust.MCust_Addr1 = CustAddr1;
+                        mCust.MCust_Addr2 = CustAddr2;
+                        mCust.MCust_Bir = CustBir;
+                        mCust.MCust_HTel = CustTel1;
+                        mCust.MCust_Memo1 = CustMemo1;
+                        mCust.MCust_Memo2 = CustMemo2;
+                        mCust.MCust_Name = CustName;
+                        mCust.MCust_PTel = CustTel2;
+                        mCust.MCust_School = CustSchool;
+                        mCust.MCust_Sex = CustSex;
+                        mCust.MCust_TelMemo1 = CustTelMemo1;
+                        mCust.MCust_TelMemo2 = CustTelMemo2;
+                        mCust.MCust_Year = CustYear;
+                        mCust.MCust_Zip = CustZip;
+                        mCust.MCust_Gubun = CustGubun;
 
-                        db.Update(mEdu);
+                        db.Update(mCust);
                         if (db.SaveChanges() > 0)
                         {
                             var JItem = new
@@ -608,33 +608,33 @@ namespace Jump.MVC6.Controllers
                                 {
                                     if (xItem.MCT_Pass == "1")
                                     {
-                                        xMon13 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />합격";
+                                        xMon13 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />합격";
                                     }
                                     else
                                     {
-                                        xMon13 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />불합격";
+                                        xMon13 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 else if (xOrd == 2)
                                 {
                                     if (xItem.MCT_Pass == "1")
                                     {
-                                        xMon27 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />합격";
+                                        xMon27 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />합격";
                                     }
                                     else
                                     {
-                                        xMon27 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />불합격";
+                                        xMon27 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 else if (xOrd == 3)
                                 {
                                     if (xItem.MCT_Pass == "1")
                                     {
-                                        xMon36 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />합격";
+                                        xMon36 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />합격";
                                     }
                                     else
                                     {
-                                        xMon36 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />불합격";
+                                        xMon36 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 break;
@@ -643,33 +643,33 @@ namespace Jump.MVC6.Controllers
                                 {
                                     if (xItem.MCT_Pass == "1")
                                     {
-                                        xMon12 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />합격";
+                                        xMon12 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />합격";
                                     }
                                     else
                                     {
-                                        xMon12 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />불합격";
+                                        xMon12 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 else if (xOrd == 2)
                                 {
                                     if (xItem.MCT_Pass == "1")
                                     {
-                                        xMon28 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />합격";
+                                        xMon28 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />합격";
                                     }
                                     else
                                     {
-                                        xMon28 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />불합격";
+                                        xMon28 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 else if (xOrd == 3)
                                 {
                                     if (xItem.MCT_Pass == "1")
                                     {
-                                        xMon37 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />합격";
+                                        xMon37 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />합격";
                                     }
                                     else
                                     {
-                                        xMon37 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />불합격";
+                                        xMon37 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 break;
@@ -678,33 +678,33 @@ namespace Jump.MVC6.Controllers
                                 {
                                     if (xItem.MCT_Pass == "1")
                                     {
-                                        xMon11 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />합격";
+                                        xMon11 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />합격";
                                     }
                                     else
                                     {
-                                        xMon11 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />불합격";
+                                        xMon11 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 else if (xOrd == 2)
                                 {
                                     if (xItem.MCT_Pass == "1")
                                     {
-                                        xMon29 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />합격";
+                                        xMon29 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />합격";
                                     }
                                     else
                                     {
-                                        xMon29 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />불합격";
+                                        xMon29 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 else if (xOrd == 3)
                                 {
                                     if (xItem.MCT_Pass == "1")
                                     {
-                                        xMon38 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />합격";
+                                        xMon38 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />합격";
                                     }
                                     else
                                     {
-                                        xMon38 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />불합격";
+                                        xMon38 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 break;
@@ -713,33 +713,33 @@ namespace Jump.MVC6.Controllers
                                 {
                                     if (xItem.MCT_Pass == "1")
                                     {
-                                        xMon10 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />합격";
+                                        xMon10 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />합격";
                                     }
                                     else
                                     {
-                                        xMon10 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />불합격";
+                                        xMon10 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 else if (xOrd == 2)
                                 {
                                     if (xItem.MCT_Pass == "1")
                                     {
-                                        xMon30 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />합격";
+                                        xMon30 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />합격";
                                     }
                                     else
                                     {
-                                        xMon30 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />불합격";
+                                        xMon30 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 else if (xOrd == 3)
                                 {
                                     if (xItem.MCT_Pass == "1")
                                     {
-                                        xMon39 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />합격";
+                                        xMon39 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />합격";
                                     }
                                     else
                                     {
-                                        xMon39 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />불합격";
+                                        xMon39 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 break;
@@ -748,33 +748,33 @@ namespace Jump.MVC6.Controllers
                                 {
                                     if (xItem.MCT_Pass == "1")
                                     {
-                                        xMon9 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />합격";
+                                        xMon9 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />합격";
                                     }
                                     else
                                     {
-                                        xMon9 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />불합격";
+                                        xMon9 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 else if (xOrd == 2)
                                 {
                                     if (xItem.MCT_Pass == "1")
                                     {
-                                        xMon31 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />합격";
+                                        xMon31 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />합격";
                                     }
                                     else
                                     {
-                                        xMon31 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />불합격";
+                                        xMon31 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 else if (xOrd == 3)
                                 {
                                     if (xItem.MCT_Pass == "1")
                                     {
-                                        xMon35 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />합격";
+                                        xMon35 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />합격";
                                     }
                                     else
                                     {
-                                        xMon35 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />불합격";
+                                        xMon35 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 break;
@@ -783,33 +783,33 @@ namespace Jump.MVC6.Controllers
                                 {
                                     if (xItem.MCT_Pass == "1")
                                     {
-                                        xMon7 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />합격";
+                                        xMon7 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />합격";
                                     }
                                     else
                                     {
-                                        xMon7 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />불합격";
+                                        xMon7 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 else if (xOrd == 2)
                                 {
                                     if (xItem.MCT_Pass == "1")
                                     {
-                                        xMon32 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />합격";
+                                        xMon32 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />합격";
                                     }
                                     else
                                     {
-                                        xMon32 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />불합격";
+                                        xMon32 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 else if (xOrd == 3)
                                 {
                                     if (xItem.MCT_Pass == "1")
                                     {
-                                        xMon34 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />합격";
+                                        xMon34 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />합격";
                                     }
                                     else
                                     {
-                                        xMon34 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />불합격";
+                                        xMon34 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 break;
@@ -818,33 +818,33 @@ namespace Jump.MVC6.Controllers
                                 {
                                     if (xItem.MCT_Pass == "1")
                                     {
-                                        xMon5 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />합격";
+                                        xMon5 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />합격";
                                     }
                                     else
                                     {
-                                        xMon5 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />불합격";
+                                        xMon5 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 else if (xOrd == 2)
                                 {
                                     if (xItem.MCT_Pass == "1")
                                     {
-                                        xMon33 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />합격";
+                                        xMon33 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />합격";
                                     }
                                     else
                                     {
-                                        xMon33 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />불합격";
+                                        xMon33 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 else if (xOrd == 3)
                                 {
                                     if (xItem.MCT_Pass == "1")
                                     {
-                                        xMon24 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />합격";
+                                        xMon24 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />합격";
                                     }
                                     else
                                     {
-                                        xMon24 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />불합격";
+                                        xMon24 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 break;
@@ -853,33 +853,33 @@ namespace Jump.MVC6.Controllers
                                 {
                                     if (xItem.MCT_Pass == "1")
                                     {
-                                        xMon4 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />합격";
+                                        xMon4 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />합격";
                                     }
                                     else
                                     {
-                                        xMon4 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />불합격";
+                                        xMon4 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 else if (xOrd == 2)
                                 {
                                     if (xItem.MCT_Pass == "1")
                                     {
-                                        xMon25 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />합격";
+                                        xMon25 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />합격";
                                     }
                                     else
                                     {
-                                        xMon25 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />불합격";
+                                        xMon25 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 else if (xOrd == 3)
                                 {
                                     if (xItem.MCT_Pass == "1")
                                     {
-                                        xMon23 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />합격";
+                                        xMon23 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />합격";
                                     }
                                     else
                                     {
-                                        xMon23 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />불합격";
+                                        xMon23 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 break;
@@ -888,33 +888,33 @@ namespace Jump.MVC6.Controllers
                                 {
                                     if (xItem.MCT_Pass == "1")
                                     {
-                                        xMon3 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />합격";
+                                        xMon3 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />합격";
                                     }
                                     else
                                     {
-                                        xMon3 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />불합격";
+                                        xMon3 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 else if (xOrd == 2)
                                 {
                                     if (xItem.MCT_Pass == "1")
                                     {
-                                        xMon26 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />합격";
+                                        xMon26 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />합격";
                                     }
                                     else
                                     {
-                                        xMon26 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />불합격";
+                                        xMon26 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 else if (xOrd == 3)
                                 {
                                     if (xItem.MCT_Pass == "1")
                                     {
-                                        xMon22 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />합격";
+                                        xMon22 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />합격";
                                     }
                                     else
                                     {
-                                        xMon22 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />불합격";
+                                        xMon22 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 break;
@@ -923,33 +923,33 @@ namespace Jump.MVC6.Controllers
                                 {
                                     if (xItem.MCT_Pass == "1")
                                     {
-                                        xMon1 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />합격";
+                                        xMon1 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />합격";
                                     }
                                     else
                                     {
-                                        xMon1 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />불합격";
+                                        xMon1 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 else if (xOrd == 2)
                                 {
                                     if (xItem.MCT_Pass == "1")
                                     {
-                                        xMon19 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />합격";
+                                        xMon19 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />합격";
                                     }
                                     else
                                     {
-                                        xMon19 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />불합격";
+                                        xMon19 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 else if (xOrd == 3)
                                 {
                                     if (xItem.MCT_Pass == "1")
                                     {
-                                        xMon21 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />합격";
+                                        xMon21 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />합격";
                                     }
                                     else
                                     {
-                                        xMon21 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />불합격";
+                                        xMon21 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 break;
@@ -958,33 +958,33 @@ namespace Jump.MVC6.Controllers
                                 {
                                     if (xItem.MCT_Pass == "1")
                                     {
-                                        xMon8 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />합격";
+                                        xMon8 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />합격";
                                     }
                                     else
                                     {
-                                        xMon8 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />불합격";
+                                        xMon8 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 else if (xOrd == 2)
                                 {
                                     if (xItem.MCT_Pass == "1")
                                     {
-                                        xMon20 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />합격";
+                                        xMon20 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />합격";
                                     }
                                     else
                                     {
-                                        xMon20 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />불합격";
+                                        xMon20 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 else if (xOrd == 3)
                                 {
                                     if (xItem.MCT_Pass == "1")
                                     {
-                                        xMon14 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />합격";
+                                        xMon14 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />합격";
                                     }
                                     else
                                     {
-                                        xMon14 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />불합격";
+                                        xMon14 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 break;
@@ -993,33 +993,33 @@ namespace Jump.MVC6.Controllers
                                 {
                                     if (xItem.MCT_Pass == "1")
                                     {
-                                        xMon6 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />합격";
+                                        xMon6 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />합격";
                                     }
                                     else
                                     {
-                                        xMon6 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />불합격";
+                                        xMon6 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 else if (xOrd == 2)
                                 {
                                     if (xItem.MCT_Pass == "1")
                                     {
-                                        xMon18 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />합격";
+                                        xMon18 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />합격";
                                     }
                                     else
                                     {
-                                        xMon18 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />불합격";
+                                        xMon18 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 else if (xOrd == 3)
                                 {
                                     if (xItem.MCT_Pass == "1")
                                     {
-                                        xMon15 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />합격";
+                                        xMon15 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />합격";
                                     }
                                     else
                                     {
-                                        xMon15 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />불합격";
+                                        xMon15 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 break;
@@ -1028,33 +1028,33 @@ namespace Jump.MVC6.Controllers
                                 {
                                     if (xItem.MCT_Pass == "1")
                                     {
-                                        xMon2 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />합격";
+                                        xMon2 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />합격";
                                     }
                                     else
                                     {
-                                        xMon2 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />불합격";
+                                        xMon2 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 else if (xOrd == 2)
                                 {
                                     if (xItem.MCT_Pass == "1")
                                     {
-                                        xMon17 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />합격";
+                                        xMon17 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />합격";
                                     }
                                     else
                                     {
-                                        xMon17 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />불합격";
+                                        xMon17 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 else if (xOrd == 3)
                                 {
                                     if (xItem.MCT_Pass == "1")
                                     {
-                                        xMon16 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />합격";
+                                        xMon16 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />합격";
                                     }
                                     else
                                     {
-                                        xMon16 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap.ToString() + " / " + xItem.MCT_Number + "<br />불합격";
+                                        xMon16 = xItem.MCT_Date + "<br />" + xItem.MCT_Hap + " / " + xItem.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 break;
@@ -1164,12 +1164,12 @@ namespace Jump.MVC6.Controllers
             {
                 if (sMisu > 0)
                 {
-                    var mEdu = db.MCustomer.SingleOrDefault(m => m.MCust_ID == sCust);
+                    var mCust = db.MCustomer.SingleOrDefault(m => m.MCust_ID == sCust);
 
-                    if (mEdu != null)
+                    if (mCust != null)
                     {
-                        mEdu.MCust_Misu = mEdu.MCust_Misu + sMisu;
-                        db.Update(mEdu);
+                        mCust.MCust_Misu = mCust.MCust_Misu + sMisu;
+                        db.Update(mCust);
                         db.SaveChanges();
                     }
 
@@ -1217,34 +1217,34 @@ namespace Jump.MVC6.Controllers
 
             using (var db = new JumpDbContext())
             {
-                var list = db.MCustReg.SingleOrDefault(m => m.MCR_No == sNo);
+                var reg = db.MCustReg.SingleOrDefault(m => m.MCR_No == sNo);
                 Double oMisu = 0;
                 int scust = 0;
-                if (list != null)
+                if (reg != null)
                 {
-                    scust = list.MCR_Cust;
+                    scust = reg.MCR_Cust;
 
-                    oMisu = list.MCR_Misu;
+                    oMisu = reg.MCR_Misu;
                     if (oMisu != sMisu)
                     {
 
-                        var mEdu = db.MCustomer.SingleOrDefault(s => s.MCust_ID == scust);
+                        var mCust = db.MCustomer.SingleOrDefault(s => s.MCust_ID == scust);
 
-                        if (mEdu != null)
+                        if (mCust != null)
                         {
-                            mEdu.MCust_Misu = mEdu.MCust_Misu - (oMisu - sMisu);
-                            db.Update(mEdu);
+                            mCust.MCust_Misu = mCust.MCust_Misu - (oMisu - sMisu);
+                            db.Update(mCust);
                             db.SaveChanges();
                         }
 
                     }
-                    list.MCR_Amt = sAmt;
-                    list.MCR_AmtDate = sDate;
-                    list.MCR_Code = sCode;
-                    list.MCR_Memo = sMemo;
-                    list.MCR_Misu = sMisu;
+                    reg.MCR_Amt = sAmt;
+                    reg.MCR_AmtDate = sDate;
+                    reg.MCR_Code = sCode;
+                    reg.MCR_Memo = sMemo;
+                    reg.MCR_Misu = sMisu;
 
-                    db.Update(list);
+                    db.Update(reg);
                     if (db.SaveChanges() > 0)
                     {
                         var JItem = new
@@ -1278,23 +1278,23 @@ namespace Jump.MVC6.Controllers
         {
             using (var db = new JumpDbContext())
             {
-                var list = db.MCustReg.SingleOrDefault(s => s.MCR_No == eNo);
+                var reg = db.MCustReg.SingleOrDefault(s => s.MCR_No == eNo);
 
-                if (list != null)
+                if (reg != null)
                 {
-                    if (list.MCR_Misu != 0)
+                    if (reg.MCR_Misu != 0)
                     {
-                        var mlist = db.MCustomer.SingleOrDefault(c => c.MCust_ID == list.MCR_Cust);
+                        var mCust = db.MCustomer.SingleOrDefault(c => c.MCust_ID == reg.MCR_Cust);
 
-                        if (mlist != null)
+                        if (mCust != null)
                         {
-                            mlist.MCust_Misu = mlist.MCust_Misu - list.MCR_Misu;
-                            db.Update(mlist);
+                            mCust.MCust_Misu = mCust.MCust_Misu - reg.MCR_Misu;
+                            db.Update(mCust);
                             db.SaveChanges();
                         }
                     }
 
-                    db.Remove(list);
+                    db.Remove(reg);
                     if (db.SaveChanges() > 0)
                     {
                         var JItem = new
@@ -1543,11 +1543,11 @@ namespace Jump.MVC6.Controllers
                     if (list != null)
                     {
                         int xCou = 0;
-                        string xMon = "";
+                        string xYear = "";
                         bool isNew = false;
                         foreach (var xItem in list)
                         {
-                            if (xMon != xItem.MCR_StDate.Substring(0, 4))
+                            if (xYear != xItem.MCR_StDate.Substring(0, 4))
                             {
                                 if (xCou == 0)
                                 {
@@ -1583,7 +1583,7 @@ namespace Jump.MVC6.Controllers
                             }
 
 
-                            xMon = xItem.MCR_StDate.Substring(0, 4);
+                            xYear = xItem.MCR_StDate.Substring(0, 4);
                             if (xCou == 1)
                             {
                                 switch (xItem.MCR_StDate.Substring(5, 2))
@@ -1749,153 +1749,153 @@ namespace Jump.MVC6.Controllers
                                     case "01":
                                         if (isNew == true)
                                         {
-                                            worksheet.Cells["B" + (xCou + 5).ToString()].Style.WrapText = true;
-                                            worksheet.Cells["B" + (xCou + 5).ToString()].Value = Find_MCRName(xItem.MCR_Code) + "\n" + xItem.MCR_AmtDate.Substring(2, 8) + "\n신규";
+                                            worksheet.Cells["B" + (xCou + 5)].Style.WrapText = true;
+                                            worksheet.Cells["B" + (xCou + 5)].Value = Find_MCRName(xItem.MCR_Code) + "\n" + xItem.MCR_AmtDate.Substring(2, 8) + "\n신규";
                                         }
                                         else
                                         {
-                                            worksheet.Cells["B" + (xCou + 5).ToString()].Style.WrapText = true;
-                                            worksheet.Cells["B" + (xCou + 5).ToString()].Value = Find_MCRName(xItem.MCR_Code) + "\n" + xItem.MCR_AmtDate.Substring(2, 8);
+                                            worksheet.Cells["B" + (xCou + 5)].Style.WrapText = true;
+                                            worksheet.Cells["B" + (xCou + 5)].Value = Find_MCRName(xItem.MCR_Code) + "\n" + xItem.MCR_AmtDate.Substring(2, 8);
                                         }
                                         break;
                                     case "02":
                                         if (isNew == true)
                                         {
-                                            worksheet.Cells["C" + (xCou + 5).ToString()].Style.WrapText = true;
-                                            worksheet.Cells["C" + (xCou + 5).ToString()].Value = Find_MCRName(xItem.MCR_Code) + "\n" + xItem.MCR_AmtDate.Substring(2, 8) + "\n신규";
+                                            worksheet.Cells["C" + (xCou + 5)].Style.WrapText = true;
+                                            worksheet.Cells["C" + (xCou + 5)].Value = Find_MCRName(xItem.MCR_Code) + "\n" + xItem.MCR_AmtDate.Substring(2, 8) + "\n신규";
                                         }
                                         else
                                         {
-                                            worksheet.Cells["C" + (xCou + 5).ToString()].Style.WrapText = true;
-                                            worksheet.Cells["C" + (xCou + 5).ToString()].Value = Find_MCRName(xItem.MCR_Code) + "\n" + xItem.MCR_AmtDate.Substring(2, 8);
+                                            worksheet.Cells["C" + (xCou + 5)].Style.WrapText = true;
+                                            worksheet.Cells["C" + (xCou + 5)].Value = Find_MCRName(xItem.MCR_Code) + "\n" + xItem.MCR_AmtDate.Substring(2, 8);
                                         }
                                         break;
                                     case "03":
                                         if (isNew == true)
                                         {
-                                            worksheet.Cells["D" + (xCou + 5).ToString()].Style.WrapText = true;
-                                            worksheet.Cells["D" + (xCou + 5).ToString()].Value = Find_MCRName(xItem.MCR_Code) + "\n" + xItem.MCR_AmtDate.Substring(2, 8) + "\n신규";
+                                            worksheet.Cells["D" + (xCou + 5)].Style.WrapText = true;
+                                            worksheet.Cells["D" + (xCou + 5)].Value = Find_MCRName(xItem.MCR_Code) + "\n" + xItem.MCR_AmtDate.Substring(2, 8) + "\n신규";
                                         }
                                         else
                                         {
-                                            worksheet.Cells["D" + (xCou + 5).ToString()].Style.WrapText = true;
-                                            worksheet.Cells["D" + (xCou + 5).ToString()].Value = Find_MCRName(xItem.MCR_Code) + "\n" + xItem.MCR_AmtDate.Substring(2, 8);
+                                            worksheet.Cells["D" + (xCou + 5)].Style.WrapText = true;
+                                            worksheet.Cells["D" + (xCou + 5)].Value = Find_MCRName(xItem.MCR_Code) + "\n" + xItem.MCR_AmtDate.Substring(2, 8);
                                         }
                                         break;
                                     case "04":
                                         if (isNew == true)
                                         {
-                                            worksheet.Cells["E" + (xCou + 5).ToString()].Style.WrapText = true;
-                                            worksheet.Cells["E" + (xCou + 5).ToString()].Value = Find_MCRName(xItem.MCR_Code) + "\n" + xItem.MCR_AmtDate.Substring(2, 8) + "\n신규";
+                                            worksheet.Cells["E" + (xCou + 5)].Style.WrapText = true;
+                                            worksheet.Cells["E" + (xCou + 5)].Value = Find_MCRName(xItem.MCR_Code) + "\n" + xItem.MCR_AmtDate.Substring(2, 8) + "\n신규";
                                         }
                                         else
                                         {
-                                            worksheet.Cells["E" + (xCou + 5).ToString()].Style.WrapText = true;
-                                            worksheet.Cells["E" + (xCou + 5).ToString()].Value = Find_MCRName(xItem.MCR_Code) + "\n" + xItem.MCR_AmtDate.Substring(2, 8);
+                                            worksheet.Cells["E" + (xCou + 5)].Style.WrapText = true;
+                                            worksheet.Cells["E" + (xCou + 5)].Value = Find_MCRName(xItem.MCR_Code) + "\n" + xItem.MCR_AmtDate.Substring(2, 8);
                                         }
                                         break;
 
                                     case "05":
                                         if (isNew == true)
                                         {
-                                            worksheet.Cells["F" + (xCou + 5).ToString()].Style.WrapText = true;
-                                            worksheet.Cells["F" + (xCou + 5).ToString()].Value = Find_MCRName(xItem.MCR_Code) + "\n" + xItem.MCR_AmtDate.Substring(2, 8) + "\n신규";
+                                            worksheet.Cells["F" + (xCou + 5)].Style.WrapText = true;
+                                            worksheet.Cells["F" + (xCou + 5)].Value = Find_MCRName(xItem.MCR_Code) + "\n" + xItem.MCR_AmtDate.Substring(2, 8) + "\n신규";
                                         }
                                         else
                                         {
-                                            worksheet.Cells["F" + (xCou + 5).ToString()].Style.WrapText = true;
-                                            worksheet.Cells["F" + (xCou + 5).ToString()].Value = Find_MCRName(xItem.MCR_Code) + "\n" + xItem.MCR_AmtDate.Substring(2, 8);
+                                            worksheet.Cells["F" + (xCou + 5)].Style.WrapText = true;
+                                            worksheet.Cells["F" + (xCou + 5)].Value = Find_MCRName(xItem.MCR_Code) + "\n" + xItem.MCR_AmtDate.Substring(2, 8);
                                         }
                                         break;
 
                                     case "06":
                                         if (isNew == true)
                                         {
-                                            worksheet.Cells["G" + (xCou + 5).ToString()].Style.WrapText = true;
-                                            worksheet.Cells["G" + (xCou + 5).ToString()].Value = Find_MCRName(xItem.MCR_Code) + "\n" + xItem.MCR_AmtDate.Substring(2, 8) + "\n신규";
+                                            worksheet.Cells["G" + (xCou + 5)].Style.WrapText = true;
+                                            worksheet.Cells["G" + (xCou + 5)].Value = Find_MCRName(xItem.MCR_Code) + "\n" + xItem.MCR_AmtDate.Substring(2, 8) + "\n신규";
                                         }
                                         else
                                         {
-                                            worksheet.Cells["G" + (xCou + 5).ToString()].Style.WrapText = true;
-                                            worksheet.Cells["G" + (xCou + 5).ToString()].Value = Find_MCRName(xItem.MCR_Code) + "\n" + xItem.MCR_AmtDate.Substring(2, 8);
+                                            worksheet.Cells["G" + (xCou + 5)].Style.WrapText = true;
+                                            worksheet.Cells["G" + (xCou + 5)].Value = Find_MCRName(xItem.MCR_Code) + "\n" + xItem.MCR_AmtDate.Substring(2, 8);
                                         }
                                         break;
 
                                     case "07":
                                         if (isNew == true)
                                         {
-                                            worksheet.Cells["H" + (xCou + 5).ToString()].Style.WrapText = true;
-                                            worksheet.Cells["H" + (xCou + 5).ToString()].Value = Find_MCRName(xItem.MCR_Code) + "\n" + xItem.MCR_AmtDate.Substring(2, 8) + "\n신규";
+                                            worksheet.Cells["H" + (xCou + 5)].Style.WrapText = true;
+                                            worksheet.Cells["H" + (xCou + 5)].Value = Find_MCRName(xItem.MCR_Code) + "\n" + xItem.MCR_AmtDate.Substring(2, 8) + "\n신규";
                                         }
                                         else
                                         {
-                                            worksheet.Cells["H" + (xCou + 5).ToString()].Style.WrapText = true;
-                                            worksheet.Cells["H" + (xCou + 5).ToString()].Value = Find_MCRName(xItem.MCR_Code) + "\n" + xItem.MCR_AmtDate.Substring(2, 8);
+                                            worksheet.Cells["H" + (xCou + 5)].Style.WrapText = true;
+                                            worksheet.Cells["H" + (xCou + 5)].Value = Find_MCRName(xItem.MCR_Code) + "\n" + xItem.MCR_AmtDate.Substring(2, 8);
                                         }
                                         break;
 
                                     case "08":
                                         if (isNew == true)
                                         {
-                                            worksheet.Cells["I" + (xCou + 5).ToString()].Style.WrapText = true;
-                                            worksheet.Cells["I" + (xCou + 5).ToString()].Value = Find_MCRName(xItem.MCR_Code) + "\n" + xItem.MCR_AmtDate.Substring(2, 8) + "\n신규";
+                                            worksheet.Cells["I" + (xCou + 5)].Style.WrapText = true;
+                                            worksheet.Cells["I" + (xCou + 5)].Value = Find_MCRName(xItem.MCR_Code) + "\n" + xItem.MCR_AmtDate.Substring(2, 8) + "\n신규";
                                         }
                                         else
                                         {
-                                            worksheet.Cells["I" + (xCou + 5).ToString()].Style.WrapText = true;
-                                            worksheet.Cells["I" + (xCou + 5).ToString()].Value = Find_MCRName(xItem.MCR_Code) + "\n" + xItem.MCR_AmtDate.Substring(2, 8);
+                                            worksheet.Cells["I" + (xCou + 5)].Style.WrapText = true;
+                                            worksheet.Cells["I" + (xCou + 5)].Value = Find_MCRName(xItem.MCR_Code) + "\n" + xItem.MCR_AmtDate.Substring(2, 8);
                                         }
                                         break;
 
                                     case "09":
                                         if (isNew == true)
                                         {
-                                            worksheet.Cells["J" + (xCou + 5).ToString()].Style.WrapText = true;
-                                            worksheet.Cells["J" + (xCou + 5).ToString()].Value = Find_MCRName(xItem.MCR_Code) + "\n" + xItem.MCR_AmtDate.Substring(2, 8) + "\n신규";
+                                            worksheet.Cells["J" + (xCou + 5)].Style.WrapText = true;
+                                            worksheet.Cells["J" + (xCou + 5)].Value = Find_MCRName(xItem.MCR_Code) + "\n" + xItem.MCR_AmtDate.Substring(2, 8) + "\n신규";
                                         }
                                         else
                                         {
-                                            worksheet.Cells["J" + (xCou + 5).ToString()].Style.WrapText = true;
-                                            worksheet.Cells["J" + (xCou + 5).ToString()].Value = Find_MCRName(xItem.MCR_Code) + "\n" + xItem.MCR_AmtDate.Substring(2, 8);
+                                            worksheet.Cells["J" + (xCou + 5)].Style.WrapText = true;
+                                            worksheet.Cells["J" + (xCou + 5)].Value = Find_MCRName(xItem.MCR_Code) + "\n" + xItem.MCR_AmtDate.Substring(2, 8);
                                         }
                                         break;
 
                                     case "10":
                                         if (isNew == true)
                                         {
-                                            worksheet.Cells["K" + (xCou + 5).ToString()].Style.WrapText = true;
-                                            worksheet.Cells["K" + (xCou + 5).ToString()].Value = Find_MCRName(xItem.MCR_Code) + "\n" + xItem.MCR_AmtDate.Substring(2, 8) + "\n신규";
+                                            worksheet.Cells["K" + (xCou + 5)].Style.WrapText = true;
+                                            worksheet.Cells["K" + (xCou + 5)].Value = Find_MCRName(xItem.MCR_Code) + "\n" + xItem.MCR_AmtDate.Substring(2, 8) + "\n신규";
                                         }
                                         else
                                         {
-                                            worksheet.Cells["K" + (xCou + 5).ToString()].Style.WrapText = true;
-                                            worksheet.Cells["K" + (xCou + 5).ToString()].Value = Find_MCRName(xItem.MCR_Code) + "\n" + xItem.MCR_AmtDate.Substring(2, 8);
+                                            worksheet.Cells["K" + (xCou + 5)].Style.WrapText = true;
+                                            worksheet.Cells["K" + (xCou + 5)].Value = Find_MCRName(xItem.MCR_Code) + "\n" + xItem.MCR_AmtDate.Substring(2, 8);
                                         }
                                         break;
 
                                     case "11":
                                         if (isNew == true)
                                         {
-                                            worksheet.Cells["L" + (xCou + 5).ToString()].Style.WrapText = true;
-                                            worksheet.Cells["L" + (xCou + 5).ToString()].Value = Find_MCRName(xItem.MCR_Code) + "\n" + xItem.MCR_AmtDate.Substring(2, 8) + "\n신규";
+                                            worksheet.Cells["L" + (xCou + 5)].Style.WrapText = true;
+                                            worksheet.Cells["L" + (xCou + 5)].Value = Find_MCRName(xItem.MCR_Code) + "\n" + xItem.MCR_AmtDate.Substring(2, 8) + "\n신규";
                                         }
                                         else
                                         {
-                                            worksheet.Cells["L" + (xCou + 5).ToString()].Style.WrapText = true;
-                                            worksheet.Cells["L" + (xCou + 5).ToString()].Value = Find_MCRName(xItem.MCR_Code) + "\n" + xItem.MCR_AmtDate.Substring(2, 8);
+                                            worksheet.Cells["L" + (xCou + 5)].Style.WrapText = true;
+                                            worksheet.Cells["L" + (xCou + 5)].Value = Find_MCRName(xItem.MCR_Code) + "\n" + xItem.MCR_AmtDate.Substring(2, 8);
                                         }
                                         break;
 
                                     case "12":
                                         if (isNew == true)
                                         {
-                                            worksheet.Cells["M" + (xCou + 5).ToString()].Style.WrapText = true;
-                                            worksheet.Cells["M" + (xCou + 5).ToString()].Value = Find_MCRName(xItem.MCR_Code) + "\n" + xItem.MCR_AmtDate.Substring(2, 8) + "\n신규";
+                                            worksheet.Cells["M" + (xCou + 5)].Style.WrapText = true;
+                                            worksheet.Cells["M" + (xCou + 5)].Value = Find_MCRName(xItem.MCR_Code) + "\n" + xItem.MCR_AmtDate.Substring(2, 8) + "\n신규";
                                         }
                                         else
                                         {
-                                            worksheet.Cells["M" + (xCou + 5).ToString()].Style.WrapText = true;
-                                            worksheet.Cells["M" + (xCou + 5).ToString()].Value = Find_MCRName(xItem.MCR_Code) + "\n" + xItem.MCR_AmtDate.Substring(2, 8);
+                                            worksheet.Cells["M" + (xCou + 5)].Style.WrapText = true;
+                                            worksheet.Cells["M" + (xCou + 5)].Value = Find_MCRName(xItem.MCR_Code) + "\n" + xItem.MCR_AmtDate.Substring(2, 8);
                                         }
                                         break;
                                 }
@@ -1995,11 +1995,11 @@ namespace Jump.MVC6.Controllers
         {
             using (var db = new JumpDbContext())
             {
-                var mCust = db.MCodeItem.SingleOrDefault(m => m.MC_Code == mcrCode);
+                var mEdu = db.MCodeItem.SingleOrDefault(m => m.MC_Code == mcrCode);
 
-                if (mCust != null)
+                if (mEdu != null)
                 {
-                    return mCust.MC_Name;
+                    return mEdu.MC_Name;
                 }
             }
 
