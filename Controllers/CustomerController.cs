@@ -275,43 +275,43 @@ namespace Jump.MVC6.Controllers
                 string Reg_FiDate = tmpDate1.ToString("yyyy-MM-dd");
                 string today = DateTime.Now.ToString("yyyy-MM-dd");
 
-                var campus = from a in db.MCustReg
-                             select a;
+                var regs = from a in db.MCustReg
+                           select a;
 
                 if (!String.IsNullOrEmpty(TCode))
                 {
-                    campus = campus.Where(a => a.MCR_Code.Equals(TCode));
+                    regs = regs.Where(a => a.MCR_Code.Equals(TCode));
                 }
 
-                campus = campus.Where(a => a.MCR_StDate.Substring(0, 7).Equals(Reg_StDate.Substring(0, 7)));
-                campus = campus.Where(a => a.MCR_Cust.Equals(TCust));
+                regs = regs.Where(a => a.MCR_StDate.Substring(0, 7).Equals(Reg_StDate.Substring(0, 7)));
+                regs = regs.Where(a => a.MCR_Cust.Equals(TCust));
 
-                if (campus == null || campus.Count() == 0)
+                if (regs == null || regs.Count() == 0)
                 {
-                    var smenu = (from s in db.MCustomer
+                    var mCust = (from s in db.MCustomer
                                  where s.MCust_ID.Equals(TCust)
                                  select s).SingleOrDefault();
-                    if (smenu != null)
+                    if (mCust != null)
                     {
-                        smenu.MCust_Misu = smenu.MCust_Misu + TAmt;
-                        db.Update(smenu);
+                        mCust.MCust_Misu = mCust.MCust_Misu + TAmt;
+                        db.Update(mCust);
                         db.SaveChanges();
                     }
 
-                    MCustReg campusc = new MCustReg();
-                    campusc.MCR_Amt = 0;
-                    campusc.MCR_AmtDate = today;
-                    campusc.MCR_Code = TCode;
-                    campusc.MCR_Cust = TCust;
-                    campusc.MCR_Date = today;
-                    campusc.MCR_FiDate = Reg_FiDate;
-                    campusc.MCR_Memo = "";
-                    campusc.MCR_Misu = TAmt;
-                    campusc.MCR_StDate = Reg_StDate;
-                    campusc.MCR_Time = TTime;
-                    campusc.MCR_Week = TWeek;
+                    MCustReg reg = new MCustReg();
+                    reg.MCR_Amt = 0;
+                    reg.MCR_AmtDate = today;
+                    reg.MCR_Code = TCode;
+                    reg.MCR_Cust = TCust;
+                    reg.MCR_Date = today;
+                    reg.MCR_FiDate = Reg_FiDate;
+                    reg.MCR_Memo = "";
+                    reg.MCR_Misu = TAmt;
+                    reg.MCR_StDate = Reg_StDate;
+                    reg.MCR_Time = TTime;
+                    reg.MCR_Week = TWeek;
 
-                    db.Add(campusc);
+                    db.Add(reg);
                     db.SaveChanges();
                     return Json(new { Success = 1 });
                 }
@@ -330,18 +330,18 @@ namespace Jump.MVC6.Controllers
 
             using (JumpDbContext db = new JumpDbContext())
             {
-                var campus = from a in db.MCodeItem
-                             select a;
+                var codeItems = from a in db.MCodeItem
+                                select a;
 
-                if (campus.Count() == 0)
+                if (codeItems.Count() == 0)
                 {
                     var data = new { Success = 0, Resault = "blank", Code = "", Name = "" };
 
                     return Json(data);
                 }
-                else if (campus.Count() == 1)
+                else if (codeItems.Count() == 1)
                 {
-                    foreach (var a in campus)
+                    foreach (var a in codeItems)
                     {
                         Code = a.MC_Code;
                         Name = a.MC_Name;
@@ -355,7 +355,7 @@ namespace Jump.MVC6.Controllers
                     List<string> lstCode = new List<string>();
                     List<string> lstName = new List<string>();
 
-                    foreach (var item in campus)
+                    foreach (var item in codeItems)
                     {
                         lstCode.Add(item.MC_Code);
                         lstName.Add(item.MC_Name);
@@ -371,11 +371,11 @@ namespace Jump.MVC6.Controllers
         {
             using (JumpDbContext db = new JumpDbContext())
             {
-                var campusq1 = from a in db.MCodeItem
-                               orderby a.MC_Code
-                               select a;
+                var codeItems = from a in db.MCodeItem
+                                orderby a.MC_Code
+                                select a;
 
-                return campusq1.ToList();
+                return codeItems.ToList();
             }
         }
 
@@ -416,7 +416,6 @@ namespace Jump.MVC6.Controllers
                 }
 
                 int count = 2;
-                int index = 1;
 
                 foreach (var cal in custs)
                 {
@@ -435,12 +434,11 @@ namespace Jump.MVC6.Controllers
                     workSheet.Cells["M" + count].Value = cal.MCust_Memo1;
 
                     count++;
-                    index++;
                 }
 
-                using (var fileName = new FileStream(_filePath, FileMode.Create, FileAccess.ReadWrite))
+                using (var fs = new FileStream(_filePath, FileMode.Create, FileAccess.ReadWrite))
                 {
-                    excelPackage.SaveAs(fileName);
+                    excelPackage.SaveAs(fs);
                 }
             }
             
@@ -500,7 +498,6 @@ namespace Jump.MVC6.Controllers
                 }
 
                 int count = 2;
-                int index = 1;
 
                 foreach (var cal in custs)
                 {
@@ -525,12 +522,11 @@ namespace Jump.MVC6.Controllers
                     workSheet.Cells["K" + count].Value = cal.Str10;
                     workSheet.Cells["L" + count].Value = cal.Str11;
                     count++;
-                    index++;
                 }
 
-                using (var fileName = new FileStream(_filePath1, FileMode.Create, FileAccess.ReadWrite))
+                using (var fs = new FileStream(_filePath1, FileMode.Create, FileAccess.ReadWrite))
                 {
-                    excelPackage.SaveAs(fileName);
+                    excelPackage.SaveAs(fs);
                 }
 
             }
@@ -593,7 +589,6 @@ namespace Jump.MVC6.Controllers
                 }
 
                 int count = 2;
-                int index = 1;
 
                 foreach (var cal in custs)
                 {
@@ -612,12 +607,11 @@ namespace Jump.MVC6.Controllers
                     workSheet.Cells["L" + count].Value = cal.Str11;
                     workSheet.Cells["M" + count].Value = cal.Str12;
                     count++;
-                    index++;
                 }
 
-                using (var fileName = new FileStream(_filePath2, FileMode.Create, FileAccess.ReadWrite))
+                using (var fs = new FileStream(_filePath2, FileMode.Create, FileAccess.ReadWrite))
                 {
-                    excelPackage.SaveAs(fileName);
+                    excelPackage.SaveAs(fs);
                 }
 
             }
@@ -680,7 +674,6 @@ namespace Jump.MVC6.Controllers
                 }
 
                 int count = 2;
-                int index = 1;
 
                 foreach (var cal in custs)
                 {
@@ -694,12 +687,11 @@ namespace Jump.MVC6.Controllers
                     workSheet.Cells["H" + count].Value = cal.Int1;
                     workSheet.Cells["I" + count].Value = cal.Str11;
                     count++;
-                    index++;
                 }
 
-                using (var fileName = new FileStream(_filePath3, FileMode.Create, FileAccess.ReadWrite))
+                using (var fs = new FileStream(_filePath3, FileMode.Create, FileAccess.ReadWrite))
                 {
-                    excelPackage.SaveAs(fileName);
+                    excelPackage.SaveAs(fs);
                 }
 
             }
@@ -773,7 +765,6 @@ namespace Jump.MVC6.Controllers
                 }
 
                 int count = 2;
-                int index = 1;
 
                 foreach (var cal in custs)
                 {
@@ -800,12 +791,11 @@ namespace Jump.MVC6.Controllers
                     workSheet.Cells["U" + count].Value = cal.Cust_12;                    
                     
                     count++;
-                    index++;
                 }
 
-                using (var fileName = new FileStream(_filePath4, FileMode.Create, FileAccess.ReadWrite))
+                using (var fs = new FileStream(_filePath4, FileMode.Create, FileAccess.ReadWrite))
                 {
-                    excelPackage.SaveAs(fileName);
+                    excelPackage.SaveAs(fs);
                 }
 
             }
@@ -880,19 +870,19 @@ namespace Jump.MVC6.Controllers
 
                 for (int i = 10; i < 35; i++)
                 {
-                    workSheet.Cells["B" + System.Convert.ToString(i)].Value = "";
-                    workSheet.Cells["M" + System.Convert.ToString(i)].Value = "";
+                    workSheet.Cells["B" + i].Value = "";
+                    workSheet.Cells["M" + i].Value = "";
                 }
                 for (int i = 44; i < 69; i++)
                 {
-                    workSheet.Cells["B" + System.Convert.ToString(i)].Value = "";
-                    workSheet.Cells["M" + System.Convert.ToString(i)].Value = "";
+                    workSheet.Cells["B" + i].Value = "";
+                    workSheet.Cells["M" + i].Value = "";
                 }
 
                 for (int i = 78; i < 103; i++)
                 {
-                    workSheet.Cells["B" + System.Convert.ToString(i)].Value = "";
-                    workSheet.Cells["M" + System.Convert.ToString(i)].Value = "";
+                    workSheet.Cells["B" + i].Value = "";
+                    workSheet.Cells["M" + i].Value = "";
                 }
 
 
