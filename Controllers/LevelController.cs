@@ -62,14 +62,14 @@ namespace Jump.MVC6.Controllers
             {
                 IQueryable<MCustTrain> MT = ctx.MCustTrain.OrderByDescending(a => Convert.ToInt32(a.MCT_Number)).Where(a => a.MCT_Level == sLevel).Where(a => a.MCT_Pass == "1");
                 int iMax = 1;
-                foreach (MCustTrain arr in MT)
+                foreach (MCustTrain tr in MT)
                 {
-                    iMax = Convert.ToInt32(arr.MCT_Number);
+                    iMax = Convert.ToInt32(tr.MCT_Number);
                     iMax++;
                     break;
                 }
-                var resulst = new { data = iMax, result = "success" };
-                return Json(resulst);
+                var result = new { data = iMax, result = "success" };
+                return Json(result);
             }
         }
 
@@ -80,13 +80,13 @@ namespace Jump.MVC6.Controllers
                 var MT = ctx.MCustTrain.SingleOrDefault(a => a.MCT_No.Equals(CTNo));
                 if (MT != null)
                 {
-                    var resulst = new { MCT_Date = MT.MCT_Date, MCT_Hap = MT.MCT_Hap, MCT_Pass = MT.MCT_Pass, MCT_AmtDate = MT.MCT_AmtDate, MCT_Amt = MT.MCT_Amt, MCT_Number = MT.MCT_Number, MCT_Memo = MT.MCT_Memo, result = "success" };
-                    return Json(resulst);
+                    var result = new { MCT_Date = MT.MCT_Date, MCT_Hap = MT.MCT_Hap, MCT_Pass = MT.MCT_Pass, MCT_AmtDate = MT.MCT_AmtDate, MCT_Amt = MT.MCT_Amt, MCT_Number = MT.MCT_Number, MCT_Memo = MT.MCT_Memo, result = "success" };
+                    return Json(result);
                 }
                 else
                 {
-                    var resulst = new { MCT_Date = "", MCT_Hap = "", MCT_Pass = "1", MCT_AmtDate = "", MCT_Amt = 0, MCT_Number = "", MCT_Memo = "", result = "success" };
-                    return Json(resulst);
+                    var result = new { MCT_Date = "", MCT_Hap = "", MCT_Pass = "1", MCT_AmtDate = "", MCT_Amt = 0, MCT_Number = "", MCT_Memo = "", result = "success" };
+                    return Json(result);
                 }
             }
         }
@@ -101,19 +101,19 @@ namespace Jump.MVC6.Controllers
                     ctx.Remove(MT);
                     if (ctx.SaveChanges() > 0)
                     {
-                        var resulst = new { data = 0, result = "success" };
-                        return Json(resulst);
+                        var result = new { data = 0, result = "success" };
+                        return Json(result);
                     }
                     else
                     {
-                        var resulst = new { data = 0, result = "fail" };
-                        return Json(resulst);
+                        var result = new { data = 0, result = "fail" };
+                        return Json(result);
                     }
                 }
                 else
                 {
-                    var resulst = new { data = 0, result = "fail" };
-                    return Json(resulst);
+                    var result = new { data = 0, result = "fail" };
+                    return Json(result);
                 }
             }
         }
@@ -122,8 +122,8 @@ namespace Jump.MVC6.Controllers
         {
             if (CTPass == "1" && !int.TryParse(CTNumber, out _))
             {
-                var resulst = new { data = 0, result = "fail" };
-                return Json(resulst);
+                var result = new { data = 0, result = "fail" };
+                return Json(result);
             }
             if (CTNo == 0)
             {
@@ -174,13 +174,13 @@ namespace Jump.MVC6.Controllers
                     ctx.Add(tr);
                     if (ctx.SaveChanges() > 0)
                     {
-                        var resulst = new { data = 0, result = "success" };
-                        return Json(resulst);
+                        var result = new { data = 0, result = "success" };
+                        return Json(result);
                     }
                     else
                     {
-                        var resulst = new { data = 0, result = "fail" };
-                        return Json(resulst);
+                        var result = new { data = 0, result = "fail" };
+                        return Json(result);
                     }
                 }
             }
@@ -201,19 +201,19 @@ namespace Jump.MVC6.Controllers
                         ctx.Update(Tr);
                         if (ctx.SaveChanges() > 0)
                         {
-                            var resulst = new { data = 0, result = "success" };
-                            return Json(resulst);
+                            var result = new { data = 0, result = "success" };
+                            return Json(result);
                         }
                         else
                         {
-                            var resulst = new { data = 0, result = "fail" };
-                            return Json(resulst);
+                            var result = new { data = 0, result = "fail" };
+                            return Json(result);
                         }
                     }
                     else
                     {
-                        var resulst = new { data = 0, result = "fail" };
-                        return Json(resulst);
+                        var result = new { data = 0, result = "fail" };
+                        return Json(result);
                     }
                 }
             }
@@ -223,7 +223,7 @@ namespace Jump.MVC6.Controllers
         {
             using (JumpDbContext ctx = new JumpDbContext())
             {
-                var MCrf = ctx.MCustTrain.Where(a => a.MCT_Cust.Equals(CustID)).OrderByDescending(a => a.MCT_Level).ThenBy(a => a.MCT_Date).ThenBy(a => a.MCT_No);
+                var MT = ctx.MCustTrain.Where(a => a.MCT_Cust.Equals(CustID)).OrderByDescending(a => a.MCT_Level).ThenBy(a => a.MCT_Date).ThenBy(a => a.MCT_No);
                 string str1_1 = "";
                 string str1_2 = "";
                 string str1_3 = "";
@@ -322,11 +322,11 @@ namespace Jump.MVC6.Controllers
                 int pass_12 = 0;
                 int pass_13 = 0;
 
-                if (MCrf != null)
+                if (MT != null)
                 {
                     int intCnt = 1;
                     string groupLevel = "";
-                    foreach (MCustTrain tr in MCrf)
+                    foreach (MCustTrain tr in MT)
                     {
                         if (groupLevel != "" && groupLevel != tr.MCT_Level)
                         {
@@ -341,12 +341,12 @@ namespace Jump.MVC6.Controllers
                                     num1_10 = tr.MCT_No;
                                     if (tr.MCT_Pass == "1")
                                     {
-                                        str1_10 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />합격";
+                                        str1_10 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />합격";
                                         pass_10 = Convert.ToInt32(tr.MCT_Number);
                                     }
                                     else
                                     {
-                                        str1_10 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />불합격";
+                                        str1_10 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 else if (intCnt == 2)
@@ -354,12 +354,12 @@ namespace Jump.MVC6.Controllers
                                     num2_10 = tr.MCT_No;
                                     if (tr.MCT_Pass == "1")
                                     {
-                                        str2_10 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />합격";
+                                        str2_10 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />합격";
                                         pass_10 = Convert.ToInt32(tr.MCT_Number);
                                     }
                                     else
                                     {
-                                        str2_10 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />불합격";
+                                        str2_10 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 else if (intCnt == 3)
@@ -367,12 +367,12 @@ namespace Jump.MVC6.Controllers
                                     num3_10 = tr.MCT_No;
                                     if (tr.MCT_Pass == "1")
                                     {
-                                        str3_10 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />합격";
+                                        str3_10 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />합격";
                                         pass_10 = Convert.ToInt32(tr.MCT_Number);
                                     }
                                     else
                                     {
-                                        str3_10 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />불합격";
+                                        str3_10 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 break;
@@ -382,12 +382,12 @@ namespace Jump.MVC6.Controllers
                                     num1_9 = tr.MCT_No;
                                     if (tr.MCT_Pass == "1")
                                     {
-                                        str1_9 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />합격";
+                                        str1_9 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />합격";
                                         pass_9 = Convert.ToInt32(tr.MCT_Number);
                                     }
                                     else
                                     {
-                                        str1_9 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />불합격";
+                                        str1_9 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 else if (intCnt == 2)
@@ -395,12 +395,12 @@ namespace Jump.MVC6.Controllers
                                     num2_9 = tr.MCT_No;
                                     if (tr.MCT_Pass == "1")
                                     {
-                                        str2_9 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />합격";
+                                        str2_9 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />합격";
                                         pass_9 = Convert.ToInt32(tr.MCT_Number);
                                     }
                                     else
                                     {
-                                        str2_9 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />불합격";
+                                        str2_9 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 else if (intCnt == 3)
@@ -408,12 +408,12 @@ namespace Jump.MVC6.Controllers
                                     num3_9 = tr.MCT_No;
                                     if (tr.MCT_Pass == "1")
                                     {
-                                        str3_9 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />합격";
+                                        str3_9 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />합격";
                                         pass_9 = Convert.ToInt32(tr.MCT_Number);
                                     }
                                     else
                                     {
-                                        str3_9 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />불합격";
+                                        str3_9 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 break;
@@ -423,12 +423,12 @@ namespace Jump.MVC6.Controllers
                                     num1_8 = tr.MCT_No;
                                     if (tr.MCT_Pass == "1")
                                     {
-                                        str1_8 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />합격";
+                                        str1_8 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />합격";
                                         pass_8 = Convert.ToInt32(tr.MCT_Number);
                                     }
                                     else
                                     {
-                                        str1_8 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />불합격";
+                                        str1_8 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 else if (intCnt == 2)
@@ -436,12 +436,12 @@ namespace Jump.MVC6.Controllers
                                     num2_8 = tr.MCT_No;
                                     if (tr.MCT_Pass == "1")
                                     {
-                                        str2_8 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />합격";
+                                        str2_8 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />합격";
                                         pass_8 = Convert.ToInt32(tr.MCT_Number);
                                     }
                                     else
                                     {
-                                        str2_8 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />불합격";
+                                        str2_8 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 else if (intCnt == 3)
@@ -449,12 +449,12 @@ namespace Jump.MVC6.Controllers
                                     num3_8 = tr.MCT_No;
                                     if (tr.MCT_Pass == "1")
                                     {
-                                        str3_8 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />합격";
+                                        str3_8 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />합격";
                                         pass_8 = Convert.ToInt32(tr.MCT_Number);
                                     }
                                     else
                                     {
-                                        str3_8 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />불합격";
+                                        str3_8 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 break;
@@ -464,12 +464,12 @@ namespace Jump.MVC6.Controllers
                                     num1_7 = tr.MCT_No;
                                     if (tr.MCT_Pass == "1")
                                     {
-                                        str1_7 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />합격";
+                                        str1_7 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />합격";
                                         pass_7 = Convert.ToInt32(tr.MCT_Number);
                                     }
                                     else
                                     {
-                                        str1_7 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />불합격";
+                                        str1_7 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 else if (intCnt == 2)
@@ -477,12 +477,12 @@ namespace Jump.MVC6.Controllers
                                     num2_7 = tr.MCT_No;
                                     if (tr.MCT_Pass == "1")
                                     {
-                                        str2_7 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />합격";
+                                        str2_7 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />합격";
                                         pass_7 = Convert.ToInt32(tr.MCT_Number);
                                     }
                                     else
                                     {
-                                        str2_7 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />불합격";
+                                        str2_7 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 else if (intCnt == 3)
@@ -490,12 +490,12 @@ namespace Jump.MVC6.Controllers
                                     num3_7 = tr.MCT_No;
                                     if (tr.MCT_Pass == "1")
                                     {
-                                        str3_7 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />합격";
+                                        str3_7 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />합격";
                                         pass_7 = Convert.ToInt32(tr.MCT_Number);
                                     }
                                     else
                                     {
-                                        str3_7 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />불합격";
+                                        str3_7 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 break;
@@ -505,12 +505,12 @@ namespace Jump.MVC6.Controllers
                                     num1_6 = tr.MCT_No;
                                     if (tr.MCT_Pass == "1")
                                     {
-                                        str1_6 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />합격";
+                                        str1_6 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />합격";
                                         pass_6 = Convert.ToInt32(tr.MCT_Number);
                                     }
                                     else
                                     {
-                                        str1_6 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />불합격";
+                                        str1_6 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 else if (intCnt == 2)
@@ -518,12 +518,12 @@ namespace Jump.MVC6.Controllers
                                     num2_6 = tr.MCT_No;
                                     if (tr.MCT_Pass == "1")
                                     {
-                                        str2_6 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />합격";
+                                        str2_6 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />합격";
                                         pass_6 = Convert.ToInt32(tr.MCT_Number);
                                     }
                                     else
                                     {
-                                        str2_6 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />불합격";
+                                        str2_6 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 else if (intCnt == 3)
@@ -531,12 +531,12 @@ namespace Jump.MVC6.Controllers
                                     num3_6 = tr.MCT_No;
                                     if (tr.MCT_Pass == "1")
                                     {
-                                        str3_6 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />합격";
+                                        str3_6 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />합격";
                                         pass_6 = Convert.ToInt32(tr.MCT_Number);
                                     }
                                     else
                                     {
-                                        str3_6 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />불합격";
+                                        str3_6 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 break;
@@ -546,12 +546,12 @@ namespace Jump.MVC6.Controllers
                                     num1_5 = tr.MCT_No;
                                     if (tr.MCT_Pass == "1")
                                     {
-                                        str1_5 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />합격";
+                                        str1_5 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />합격";
                                         pass_5 = Convert.ToInt32(tr.MCT_Number);
                                     }
                                     else
                                     {
-                                        str1_5 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />불합격";
+                                        str1_5 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 else if (intCnt == 2)
@@ -559,12 +559,12 @@ namespace Jump.MVC6.Controllers
                                     num2_5 = tr.MCT_No;
                                     if (tr.MCT_Pass == "1")
                                     {
-                                        str2_5 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />합격";
+                                        str2_5 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />합격";
                                         pass_5 = Convert.ToInt32(tr.MCT_Number);
                                     }
                                     else
                                     {
-                                        str2_5 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />불합격";
+                                        str2_5 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 else if (intCnt == 3)
@@ -572,12 +572,12 @@ namespace Jump.MVC6.Controllers
                                     num3_5 = tr.MCT_No;
                                     if (tr.MCT_Pass == "1")
                                     {
-                                        str3_5 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />합격";
+                                        str3_5 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />합격";
                                         pass_5 = Convert.ToInt32(tr.MCT_Number);
                                     }
                                     else
                                     {
-                                        str3_5 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />불합격";
+                                        str3_5 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 break;
@@ -587,12 +587,12 @@ namespace Jump.MVC6.Controllers
                                     num1_4 = tr.MCT_No;
                                     if (tr.MCT_Pass == "1")
                                     {
-                                        str1_4 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />합격";
+                                        str1_4 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />합격";
                                         pass_4 = Convert.ToInt32(tr.MCT_Number);
                                     }
                                     else
                                     {
-                                        str1_4 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />불합격";
+                                        str1_4 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 else if (intCnt == 2)
@@ -600,12 +600,12 @@ namespace Jump.MVC6.Controllers
                                     num2_4 = tr.MCT_No;
                                     if (tr.MCT_Pass == "1")
                                     {
-                                        str2_4 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />합격";
+                                        str2_4 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />합격";
                                         pass_4 = Convert.ToInt32(tr.MCT_Number);
                                     }
                                     else
                                     {
-                                        str2_4 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />불합격";
+                                        str2_4 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 else if (intCnt == 3)
@@ -613,12 +613,12 @@ namespace Jump.MVC6.Controllers
                                     num3_4 = tr.MCT_No;
                                     if (tr.MCT_Pass == "1")
                                     {
-                                        str3_4 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />합격";
+                                        str3_4 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />합격";
                                         pass_4 = Convert.ToInt32(tr.MCT_Number);
                                     }
                                     else
                                     {
-                                        str3_4 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />불합격";
+                                        str3_4 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 break;
@@ -628,12 +628,12 @@ namespace Jump.MVC6.Controllers
                                     num1_3 = tr.MCT_No;
                                     if (tr.MCT_Pass == "1")
                                     {
-                                        str1_3 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />합격";
+                                        str1_3 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />합격";
                                         pass_3 = Convert.ToInt32(tr.MCT_Number);
                                     }
                                     else
                                     {
-                                        str1_3 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />불합격";
+                                        str1_3 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 else if (intCnt == 2)
@@ -641,12 +641,12 @@ namespace Jump.MVC6.Controllers
                                     num2_3 = tr.MCT_No;
                                     if (tr.MCT_Pass == "1")
                                     {
-                                        str2_3 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />합격";
+                                        str2_3 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />합격";
                                         pass_3 = Convert.ToInt32(tr.MCT_Number);
                                     }
                                     else
                                     {
-                                        str2_3 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />불합격";
+                                        str2_3 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 else if (intCnt == 3)
@@ -654,12 +654,12 @@ namespace Jump.MVC6.Controllers
                                     num3_3 = tr.MCT_No;
                                     if (tr.MCT_Pass == "1")
                                     {
-                                        str3_3 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />합격";
+                                        str3_3 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />합격";
                                         pass_3 = Convert.ToInt32(tr.MCT_Number);
                                     }
                                     else
                                     {
-                                        str3_3 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />불합격";
+                                        str3_3 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 break;
@@ -669,12 +669,12 @@ namespace Jump.MVC6.Controllers
                                     num1_2 = tr.MCT_No;
                                     if (tr.MCT_Pass == "1")
                                     {
-                                        str1_2 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />합격";
+                                        str1_2 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />합격";
                                         pass_2 = Convert.ToInt32(tr.MCT_Number);
                                     }
                                     else
                                     {
-                                        str1_2 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />불합격";
+                                        str1_2 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 else if (intCnt == 2)
@@ -682,12 +682,12 @@ namespace Jump.MVC6.Controllers
                                     num2_2 = tr.MCT_No;
                                     if (tr.MCT_Pass == "1")
                                     {
-                                        str2_2 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />합격";
+                                        str2_2 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />합격";
                                         pass_2 = Convert.ToInt32(tr.MCT_Number);
                                     }
                                     else
                                     {
-                                        str2_2 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />불합격";
+                                        str2_2 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 else if (intCnt == 3)
@@ -695,12 +695,12 @@ namespace Jump.MVC6.Controllers
                                     num3_2 = tr.MCT_No;
                                     if (tr.MCT_Pass == "1")
                                     {
-                                        str3_2 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />합격";
+                                        str3_2 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />합격";
                                         pass_2 = Convert.ToInt32(tr.MCT_Number);
                                     }
                                     else
                                     {
-                                        str3_2 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />불합격";
+                                        str3_2 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 break;
@@ -710,12 +710,12 @@ namespace Jump.MVC6.Controllers
                                     num1_1 = tr.MCT_No;
                                     if (tr.MCT_Pass == "1")
                                     {
-                                        str1_1 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />합격";
+                                        str1_1 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />합격";
                                         pass_1 = Convert.ToInt32(tr.MCT_Number);
                                     }
                                     else
                                     {
-                                        str1_1 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />불합격";
+                                        str1_1 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 else if (intCnt == 2)
@@ -723,12 +723,12 @@ namespace Jump.MVC6.Controllers
                                     num2_1 = tr.MCT_No;
                                     if (tr.MCT_Pass == "1")
                                     {
-                                        str2_1 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />합격";
+                                        str2_1 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />합격";
                                         pass_1 = Convert.ToInt32(tr.MCT_Number);
                                     }
                                     else
                                     {
-                                        str2_1 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />불합격";
+                                        str2_1 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 else if (intCnt == 3)
@@ -736,12 +736,12 @@ namespace Jump.MVC6.Controllers
                                     num3_1 = tr.MCT_No;
                                     if (tr.MCT_Pass == "1")
                                     {
-                                        str3_1 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />합격";
+                                        str3_1 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />합격";
                                         pass_1 = Convert.ToInt32(tr.MCT_Number);
                                     }
                                     else
                                     {
-                                        str3_1 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />불합격";
+                                        str3_1 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 break;
@@ -751,12 +751,12 @@ namespace Jump.MVC6.Controllers
                                     num1_11 = tr.MCT_No;
                                     if (tr.MCT_Pass == "1")
                                     {
-                                        str1_11 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />합격";
+                                        str1_11 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />합격";
                                         pass_11 = Convert.ToInt32(tr.MCT_Number);
                                     }
                                     else
                                     {
-                                        str1_11 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />불합격";
+                                        str1_11 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 else if (intCnt == 2)
@@ -764,12 +764,12 @@ namespace Jump.MVC6.Controllers
                                     num2_11 = tr.MCT_No;
                                     if (tr.MCT_Pass == "1")
                                     {
-                                        str2_11 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />합격";
+                                        str2_11 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />합격";
                                         pass_11 = Convert.ToInt32(tr.MCT_Number);
                                     }
                                     else
                                     {
-                                        str2_11 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />불합격";
+                                        str2_11 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 else if (intCnt == 3)
@@ -777,12 +777,12 @@ namespace Jump.MVC6.Controllers
                                     num3_11 = tr.MCT_No;
                                     if (tr.MCT_Pass == "1")
                                     {
-                                        str3_11 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />합격";
+                                        str3_11 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />합격";
                                         pass_11 = Convert.ToInt32(tr.MCT_Number);
                                     }
                                     else
                                     {
-                                        str3_11 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />불합격";
+                                        str3_11 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 break;
@@ -792,12 +792,12 @@ namespace Jump.MVC6.Controllers
                                     num1_12 = tr.MCT_No;
                                     if (tr.MCT_Pass == "1")
                                     {
-                                        str1_12 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />합격";
+                                        str1_12 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />합격";
                                         pass_12 = Convert.ToInt32(tr.MCT_Number);
                                     }
                                     else
                                     {
-                                        str1_12 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />불합격";
+                                        str1_12 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 else if (intCnt == 2)
@@ -805,12 +805,12 @@ namespace Jump.MVC6.Controllers
                                     num2_12 = tr.MCT_No;
                                     if (tr.MCT_Pass == "1")
                                     {
-                                        str2_12 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />합격";
+                                        str2_12 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />합격";
                                         pass_12 = Convert.ToInt32(tr.MCT_Number);
                                     }
                                     else
                                     {
-                                        str2_12 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />불합격";
+                                        str2_12 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 else if (intCnt == 3)
@@ -818,12 +818,12 @@ namespace Jump.MVC6.Controllers
                                     num3_12 = tr.MCT_No;
                                     if (tr.MCT_Pass == "1")
                                     {
-                                        str3_12 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />합격";
+                                        str3_12 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />합격";
                                         pass_12 = Convert.ToInt32(tr.MCT_Number);
                                     }
                                     else
                                     {
-                                        str3_12 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />불합격";
+                                        str3_12 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 break;
@@ -833,12 +833,12 @@ namespace Jump.MVC6.Controllers
                                     num1_13 = tr.MCT_No;
                                     if (tr.MCT_Pass == "1")
                                     {
-                                        str1_13 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />합격";
+                                        str1_13 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />합격";
                                         pass_13 = Convert.ToInt32(tr.MCT_Number);
                                     }
                                     else
                                     {
-                                        str1_13 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />불합격";
+                                        str1_13 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 else if (intCnt == 2)
@@ -846,12 +846,12 @@ namespace Jump.MVC6.Controllers
                                     num2_13 = tr.MCT_No;
                                     if (tr.MCT_Pass == "1")
                                     {
-                                        str2_13 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />합격";
+                                        str2_13 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />합격";
                                         pass_13 = Convert.ToInt32(tr.MCT_Number);
                                     }
                                     else
                                     {
-                                        str2_13 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />불합격";
+                                        str2_13 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 else if (intCnt == 3)
@@ -859,12 +859,12 @@ namespace Jump.MVC6.Controllers
                                     num3_13 = tr.MCT_No;
                                     if (tr.MCT_Pass == "1")
                                     {
-                                        str3_13 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />합격";
+                                        str3_13 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />합격";
                                         pass_13 = Convert.ToInt32(tr.MCT_Number);
                                     }
                                     else
                                     {
-                                        str3_13 = tr.MCT_Date + "<br />" + tr.MCT_Hap.ToString() + " / " + tr.MCT_Number + "<br />불합격";
+                                        str3_13 = tr.MCT_Date + "<br />" + tr.MCT_Hap + " / " + tr.MCT_Number + "<br />불합격";
                                     }
                                 }
                                 break;
@@ -987,57 +987,54 @@ namespace Jump.MVC6.Controllers
                 workSheet.Cells["J13"].Value = "";
                 workSheet.Cells["N19"].Value = "";
                 workSheet.Cells["N25"].Value = "";
-                DateTime Ref = DateTime.Now;
-                Ref = Ref.AddYears(-5);
-                string strDate = Ref.ToString("yyyy-MM");
 
-                string str = "";
+                string strNo = "";
                 string strname = "";
-                string enname = "";
+                string spacedName = "";
                 string level = "";
                 string birdate = "";
                 string korDate = "";
                 string engDate = "";
                 using (JumpDbContext ctx = new JumpDbContext())
                 {
-                    var qry = ctx.MCustomer.SingleOrDefault(s => s.MCust_ID == CustNo);
-                    if (qry != null)
+                    var mCust = ctx.MCustomer.SingleOrDefault(s => s.MCust_ID == CustNo);
+                    if (mCust != null)
                     {
-                        strname = qry.MCust_Name;
-                        if (qry.MCust_Name.Length != 0)
+                        strname = mCust.MCust_Name;
+                        if (mCust.MCust_Name.Length != 0)
                         {
-                            int Cntname = qry.MCust_Name.Length;
+                            int Cntname = mCust.MCust_Name.Length;
                             int lpnum2 = 0;
                             while (lpnum2 < Cntname)
                             {
-                                enname = enname + " " + qry.MCust_Name.Substring(lpnum2, 1);
+                                spacedName = spacedName + " " + mCust.MCust_Name.Substring(lpnum2, 1);
                                 lpnum2++;
                             }
 
-                            if (enname != "")
+                            if (spacedName != "")
                             {
-                                string myStr = enname;
-                                int myLen = enname.Length;
+                                string myStr = spacedName;
+                                int myLen = spacedName.Length;
                                 int myStart = 1;
                                 int myEnd = myLen - myStart;
-                                enname = myStr.Substring(myStart, myEnd);
+                                spacedName = myStr.Substring(myStart, myEnd);
                             }
                         }
 
                         if (sLevel > 10)
                         {
-                            str = "제  M" + (sLevel - 10) + " - " + sNumber + " 호";
+                            strNo = "제  M" + (sLevel - 10) + " - " + sNumber + " 호";
                             level = "마스터 " + (sLevel - 10) + " 단";
                         }
                         else
                         {
-                            str = "제  " + sLevel + " 급 - " + sNumber + " 호";
+                            strNo = "제  " + sLevel + " 급 - " + sNumber + " 호";
                             level = sLevel + " 급";
                         }
 
-                        if (qry.MCust_Bir?.Length == 10)
+                        if (mCust.MCust_Bir?.Length == 10)
                         {
-                            birdate = qry.MCust_Bir.Substring(0, 4) + " ." + qry.MCust_Bir.Substring(5, 2) + " ." + qry.MCust_Bir.Substring(8, 2);
+                            birdate = mCust.MCust_Bir.Substring(0, 4) + " ." + mCust.MCust_Bir.Substring(5, 2) + " ." + mCust.MCust_Bir.Substring(8, 2);
                         }
 
                         korDate = sDate.Substring(0, 4) + "년 " + sDate.Substring(5, 2) + "월 " + sDate.Substring(8, 2) + "일";
@@ -1082,16 +1079,16 @@ namespace Jump.MVC6.Controllers
                         }
                         engDate = engDate + " " + sDate.Substring(8, 2) + ", " + sDate.Substring(0, 4);
                     }
-                    workSheet.Cells["J10"].Value = str;
+                    workSheet.Cells["J10"].Value = strNo;
                     workSheet.Cells["J11"].Value = level;
-                    workSheet.Cells["J12"].Value = enname;
+                    workSheet.Cells["J12"].Value = spacedName;
                     workSheet.Cells["J13"].Value = birdate;
                     workSheet.Cells["N19"].Value = korDate;
                     workSheet.Cells["N25"].Value = engDate;
 
                     package.SaveAs(new FileInfo(_viewPath));
-                    var resulst = new { FileName = strname + "급수인증서.xlsx", Errors = "you can return the errors here!" };
-                    return Json(resulst);
+                    var result = new { FileName = strname + "급수인증서.xlsx", Errors = "you can return the errors here!" };
+                    return Json(result);
                 }
             }
         }
@@ -1109,16 +1106,16 @@ namespace Jump.MVC6.Controllers
                 string strschool = "";
                 using (JumpDbContext ctx = new JumpDbContext())
                 {
-                    var qry1 = ctx.MCustomer.SingleOrDefault(s => s.MCust_ID == CustNo);
+                    var mCust = ctx.MCustomer.SingleOrDefault(s => s.MCust_ID == CustNo);
 
-                    if (qry1 != null)
+                    if (mCust != null)
                     {
-                        FileN = qry1.MCust_Name;
-                        strschool = qry1.MCust_School + " " + qry1.MCust_Year + "학년 이름( " + qry1.MCust_Name + " )";
+                        FileN = mCust.MCust_Name;
+                        strschool = mCust.MCust_School + " " + mCust.MCust_Year + "학년 이름( " + mCust.MCust_Name + " )";
                     }
 
-                    var MCrf = ctx.MCustTrain.Where(a => a.MCT_Cust.Equals(CustNo)).OrderByDescending(a => a.MCT_Level).ThenBy(a => a.MCT_Date).ThenBy(a => a.MCT_No);
-                    string firstDate = MCrf.Min(a => a.MCT_Date);
+                    var MT = ctx.MCustTrain.Where(a => a.MCT_Cust.Equals(CustNo)).OrderByDescending(a => a.MCT_Level).ThenBy(a => a.MCT_Date).ThenBy(a => a.MCT_No);
+                    string firstDate = MT.Min(a => a.MCT_Date);
                     string grouplv = "";
                     int seqCnt = 0;
                     string strmemo13 = "", strmemo12 = "", strmemo11 = "";
@@ -1193,9 +1190,9 @@ namespace Jump.MVC6.Controllers
                     workSheet.Cells["D34"].Value = "";
                     workSheet.Cells["D36"].Value = "";
 
-                    if (MCrf != null)
+                    if (MT != null)
                     {
-                        foreach (MCustTrain tr in MCrf)
+                        foreach (MCustTrain tr in MT)
                         {
                             if (strsday == "")
                             {
@@ -1653,8 +1650,8 @@ namespace Jump.MVC6.Controllers
                     package.SaveAs(new FileInfo(_viewPath1));
                     FileN = FileN + "급수카드.xlsx";
 
-                    var resulst = new { FileName = FileN, Errors = "you can return the errors here!" };
-                    return Json(resulst);
+                    var result = new { FileName = FileN, Errors = "you can return the errors here!" };
+                    return Json(result);
                 }
             }
         }
