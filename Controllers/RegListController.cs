@@ -409,9 +409,9 @@ namespace Jump.MVC6.Controllers
                            where a.MCT_Pass == "1"
                            select a;
                 int iMaxNumber = 1;
-                foreach (var roww in temp)
+                foreach (var row in temp)
                 {
-                    iMaxNumber = Convert.ToInt32(roww.MCT_Number);
+                    iMaxNumber = Convert.ToInt32(row.MCT_Number);
                     iMaxNumber = ++iMaxNumber;
                     break;
                 }
@@ -446,7 +446,7 @@ namespace Jump.MVC6.Controllers
                     string vMCT_Code = "";
                     string vMCT_School = "";
                     string vMCT_Year = "";
-                    string sTemp = "";
+                    string vMCT_StDate = "";
 
                     if (q != null)
                     {
@@ -455,7 +455,7 @@ namespace Jump.MVC6.Controllers
                             vMCT_Code = row.one.MCR_Code;
                             vMCT_School = row.two.MCust_School;
                             vMCT_Year = row.two.MCust_Year;
-                            sTemp = row.one.MCR_StDate;
+                            vMCT_StDate = row.one.MCR_StDate;
                             break;
                         }
                     }
@@ -480,7 +480,7 @@ namespace Jump.MVC6.Controllers
                             MCT_Code = vMCT_Code,
                             MCT_Cust = CustID,
                             MCT_School = vMCT_School,
-                            MCT_StDate = sTemp,
+                            MCT_StDate = vMCT_StDate,
                             MCT_Year = vMCT_Year
                         };
 
@@ -505,18 +505,18 @@ namespace Jump.MVC6.Controllers
             {
                 using (var jcontext = new Jump.DAL.DataContext.JumpDbContext())
                 {
-                    var t1 = jcontext.MCustTrain.SingleOrDefault(n => n.MCT_No == CTNo);
+                    var tr = jcontext.MCustTrain.SingleOrDefault(n => n.MCT_No == CTNo);
 
-                    if (t1 != null)
+                    if (tr != null)
                     {
-                        t1.MCT_Amt = CTAmt;
-                        t1.MCT_AmtDate = CTAmtDate;
-                        t1.MCT_Hap = CTHap;
-                        t1.MCT_Memo = CTMemo;
-                        t1.MCT_Number = CTNumber;
-                        t1.MCT_Pass = CTPass;
+                        tr.MCT_Amt = CTAmt;
+                        tr.MCT_AmtDate = CTAmtDate;
+                        tr.MCT_Hap = CTHap;
+                        tr.MCT_Memo = CTMemo;
+                        tr.MCT_Number = CTNumber;
+                        tr.MCT_Pass = CTPass;
 
-                        jcontext.MCustTrain.Update(t1);
+                        jcontext.MCustTrain.Update(tr);
                     }
 
                     if (jcontext.SaveChanges() > 0)
@@ -540,11 +540,11 @@ namespace Jump.MVC6.Controllers
         {
             using (var jcontext = new Jump.DAL.DataContext.JumpDbContext())
             {
-                var t1 = jcontext.MCustTrain.SingleOrDefault(m => m.MCT_No == CTNo);
+                var tr = jcontext.MCustTrain.SingleOrDefault(m => m.MCT_No == CTNo);
 
-                if (t1 != null)
+                if (tr != null)
                 {
-                    jcontext.MCustTrain.Remove(t1);
+                    jcontext.MCustTrain.Remove(tr);
                     if (jcontext.SaveChanges() > 0)
                     {
                         var t2 = new { strCode = 0, strReturn = "success" };
@@ -591,32 +591,30 @@ namespace Jump.MVC6.Controllers
                 }
 
                 int rowIndex = 2;
-                int colIndex = 1;
 
                 foreach (var r in temp_Qrys)
                 {
-                    ws.Cells["A" + rowIndex.ToString()].Value = r.Str1;
-                    ws.Cells["B" + rowIndex.ToString()].Value = r.Str2;
-                    ws.Cells["C" + rowIndex.ToString()].Value = r.Str3;
-                    ws.Cells["D" + rowIndex.ToString()].Value = r.Str4;
-                    ws.Cells["E" + rowIndex.ToString()].Value = r.Str5;
-                    ws.Cells["F" + rowIndex.ToString()].Value = r.Str6;
-                    ws.Cells["G" + rowIndex.ToString()].Value = r.Str7;
-                    ws.Cells["H" + rowIndex.ToString()].Value = r.Str8;
-                    ws.Cells["I" + rowIndex.ToString()].Value = r.Str9;
-                    ws.Cells["J" + rowIndex.ToString()].Value = r.Str10;
-                    ws.Cells["K" + rowIndex.ToString()].Value = r.Str11;
-                    ws.Cells["L" + rowIndex.ToString()].Value = r.Str12;
-                    ws.Cells["M" + rowIndex.ToString()].Value = r.Str13;
-                    ws.Cells["N" + rowIndex.ToString()].Value = r.Str14;
+                    ws.Cells["A" + rowIndex].Value = r.Str1;
+                    ws.Cells["B" + rowIndex].Value = r.Str2;
+                    ws.Cells["C" + rowIndex].Value = r.Str3;
+                    ws.Cells["D" + rowIndex].Value = r.Str4;
+                    ws.Cells["E" + rowIndex].Value = r.Str5;
+                    ws.Cells["F" + rowIndex].Value = r.Str6;
+                    ws.Cells["G" + rowIndex].Value = r.Str7;
+                    ws.Cells["H" + rowIndex].Value = r.Str8;
+                    ws.Cells["I" + rowIndex].Value = r.Str9;
+                    ws.Cells["J" + rowIndex].Value = r.Str10;
+                    ws.Cells["K" + rowIndex].Value = r.Str11;
+                    ws.Cells["L" + rowIndex].Value = r.Str12;
+                    ws.Cells["M" + rowIndex].Value = r.Str13;
+                    ws.Cells["N" + rowIndex].Value = r.Str14;
 
                     if ((r.Str15 != "") && (r.Str15 != null))
                     {
-                        ws.Cells["O" + rowIndex.ToString()].Value = r.Str15.Replace("<br />", "\n") + "\n";
+                        ws.Cells["O" + rowIndex].Value = r.Str15.Replace("<br />", "\n") + "\n";
                     }
 
                     rowIndex++;
-                    colIndex++;
 
                 }
 
@@ -668,29 +666,27 @@ namespace Jump.MVC6.Controllers
                 }
 
                 int rowIndex = 2;
-                int colIndex = 1;
 
                 foreach (var r in temp_Qrys)
                 {
-                    ws.Cells["A" + rowIndex.ToString()].Value = r.Str1;
-                    ws.Cells["B" + rowIndex.ToString()].Value = r.Str2;
-                    ws.Cells["C" + rowIndex.ToString()].Value = r.Str4;
-                    ws.Cells["D" + rowIndex.ToString()].Value = r.Str5;
-                    ws.Cells["E" + rowIndex.ToString()].Value = r.Str6;
-                    ws.Cells["F" + rowIndex.ToString()].Value = r.Str7;
-                    ws.Cells["G" + rowIndex.ToString()].Value = r.Str8;
-                    ws.Cells["H" + rowIndex.ToString()].Value = r.Str9;
-                    ws.Cells["I" + rowIndex.ToString()].Value = r.Str10;
-                    ws.Cells["J" + rowIndex.ToString()].Value = r.Str11;
-                    ws.Cells["K" + rowIndex.ToString()].Value = r.Str14;
+                    ws.Cells["A" + rowIndex].Value = r.Str1;
+                    ws.Cells["B" + rowIndex].Value = r.Str2;
+                    ws.Cells["C" + rowIndex].Value = r.Str4;
+                    ws.Cells["D" + rowIndex].Value = r.Str5;
+                    ws.Cells["E" + rowIndex].Value = r.Str6;
+                    ws.Cells["F" + rowIndex].Value = r.Str7;
+                    ws.Cells["G" + rowIndex].Value = r.Str8;
+                    ws.Cells["H" + rowIndex].Value = r.Str9;
+                    ws.Cells["I" + rowIndex].Value = r.Str10;
+                    ws.Cells["J" + rowIndex].Value = r.Str11;
+                    ws.Cells["K" + rowIndex].Value = r.Str14;
 
                     if ((r.Str15 != "") && (r.Str15 != null))
                     {
-                        ws.Cells["L" + rowIndex.ToString()].Value = r.Str15.Replace("<br />", "\n") + "\n";
+                        ws.Cells["L" + rowIndex].Value = r.Str15.Replace("<br />", "\n") + "\n";
                     }
 
                     rowIndex++;
-                    colIndex++;
                 }
 
                 using (FileStream objfilestream = new FileStream(_filePath1, FileMode.Create, FileAccess.ReadWrite))
@@ -719,9 +715,9 @@ namespace Jump.MVC6.Controllers
 
         public ActionResult ViewXls(int CustNo)
         {
-            FileInfo _fileName = new FileInfo("./wwwroot/css/MLevelCard.xlsx");
+            FileInfo fi = new FileInfo("./wwwroot/css/MLevelCard.xlsx");
 
-            using (var pck = new OfficeOpenXml.ExcelPackage(_fileName))
+            using (var pck = new OfficeOpenXml.ExcelPackage(fi))
             {
                 OfficeOpenXml.ExcelWorksheet myWorksheet1 = pck.Workbook.Worksheets["Sheet1"];
 
@@ -733,12 +729,12 @@ namespace Jump.MVC6.Controllers
                 using (var jcontext = new Jump.DAL.DataContext.JumpDbContext())
                 {
                     //회원정보
-                    var t1 = jcontext.MCustomer.SingleOrDefault(s => s.MCust_ID == CustNo);
+                    var mCust = jcontext.MCustomer.SingleOrDefault(s => s.MCust_ID == CustNo);
 
-                    if (t1 != null)
+                    if (mCust != null)
                     {
-                        sCustName = t1.MCust_Name;
-                        sChildHead = t1.MCust_School + " " + t1.MCust_Year + "학년 이름( " + t1.MCust_Name + " )";
+                        sCustName = mCust.MCust_Name;
+                        sChildHead = mCust.MCust_School + " " + mCust.MCust_Year + "학년 이름( " + mCust.MCust_Name + " )";
                     }
 
                     //급수정보
@@ -746,7 +742,7 @@ namespace Jump.MVC6.Controllers
                     string firstDate = MCustTrains.Min(a => a.MCT_Date);
 
                     string tMCTLevel = "";
-                    int tlevel = 0;
+                    int tCnt = 0;
 
                     string memo = "";
                     string iMemo = "";
@@ -756,7 +752,7 @@ namespace Jump.MVC6.Controllers
                     string hMemo = "";
                     string tMemo = "";
                     string jMemo = "";
-                    string edate = "";
+                    string nMemo = "";
                     string mMemo = "";
                     string pMemo = "";
                     string aMemo = "";
@@ -844,12 +840,12 @@ namespace Jump.MVC6.Controllers
 
                         if (tMCTLevel != row.MCT_Level)
                         {
-                            tlevel = 1;
+                            tCnt = 1;
                             tMCTLevel = row.MCT_Level;
                         }
                         else
                         {
-                            tlevel = ++tlevel;
+                            tCnt = ++tCnt;
                         }
 
                         switch (row.MCT_Level)
@@ -860,7 +856,7 @@ namespace Jump.MVC6.Controllers
                                     sMemo = sMemo + row.MCT_Memo.Replace("<br />", "\n") + "\n";
                                 }
 
-                                switch (tlevel)
+                                switch (tCnt)
                                 {
                                     case 1:
                                         myWorksheet1.Cells["C36"].Value = row.MCT_Date.Substring(2, 2) + "." + row.MCT_Date.Substring(5, 2) + "." + row.MCT_Date.Substring(8, 2);
@@ -892,7 +888,7 @@ namespace Jump.MVC6.Controllers
                                     aMemo = aMemo + row.MCT_Memo.Replace("<br />", "\n") + "\n";
                                 }
 
-                                switch (tlevel)
+                                switch (tCnt)
                                 {
                                     case 1:
                                         myWorksheet1.Cells["C34"].Value = row.MCT_Date.Substring(2, 2) + "." + row.MCT_Date.Substring(5, 2) + "." + row.MCT_Date.Substring(8, 2);
@@ -924,7 +920,7 @@ namespace Jump.MVC6.Controllers
                                     pMemo = pMemo + row.MCT_Memo.Replace("<br />", "\n") + "\n";
                                 }
 
-                                switch (tlevel)
+                                switch (tCnt)
                                 {
                                     case 1:
                                         myWorksheet1.Cells["C32"].Value = row.MCT_Date.Substring(2, 2) + "." + row.MCT_Date.Substring(5, 2) + "." + row.MCT_Date.Substring(8, 2);
@@ -956,7 +952,7 @@ namespace Jump.MVC6.Controllers
                                     mMemo = mMemo + row.MCT_Memo.Replace("<br />", "\n") + "\n";
                                 }
 
-                                switch (tlevel)
+                                switch (tCnt)
                                 {
                                     case 1:
                                         myWorksheet1.Cells["C7"].Value = row.MCT_Date.Substring(2, 2) + "." + row.MCT_Date.Substring(5, 2) + "." + row.MCT_Date.Substring(8, 2);
@@ -985,10 +981,10 @@ namespace Jump.MVC6.Controllers
                             case "9":
                                 if (!string.IsNullOrEmpty(row.MCT_Memo))
                                 {
-                                    edate = edate + row.MCT_Memo.Replace("<br />", "\n") + "\n";
+                                    nMemo = nMemo + row.MCT_Memo.Replace("<br />", "\n") + "\n";
                                 }
 
-                                switch (tlevel)
+                                switch (tCnt)
                                 {
                                     case 1:
                                         myWorksheet1.Cells["C9"].Value = row.MCT_Date.Substring(2, 2) + "." + row.MCT_Date.Substring(5, 2) + "." + row.MCT_Date.Substring(8, 2);
@@ -1020,7 +1016,7 @@ namespace Jump.MVC6.Controllers
                                     jMemo = jMemo + row.MCT_Memo.Replace("<br />", "\n") + "\n";
                                 }
 
-                                switch (tlevel)
+                                switch (tCnt)
                                 {
                                     case 1:
                                         myWorksheet1.Cells["C11"].Value = row.MCT_Date.Substring(2, 2) + "." + row.MCT_Date.Substring(5, 2) + "." + row.MCT_Date.Substring(8, 2);
@@ -1052,7 +1048,7 @@ namespace Jump.MVC6.Controllers
                                     tMemo = tMemo + row.MCT_Memo.Replace("<br />", "\n") + "\n";
                                 }
 
-                                switch (tlevel)
+                                switch (tCnt)
                                 {
                                     case 1:
                                         myWorksheet1.Cells["C13"].Value = row.MCT_Date.Substring(2, 2) + "." + row.MCT_Date.Substring(5, 2) + "." + row.MCT_Date.Substring(8, 2);
@@ -1084,7 +1080,7 @@ namespace Jump.MVC6.Controllers
                                     hMemo = hMemo + row.MCT_Memo.Replace("<br />", "\n") + "\n";
                                 }
 
-                                switch (tlevel)
+                                switch (tCnt)
                                 {
                                     case 1:
                                         myWorksheet1.Cells["C15"].Value = row.MCT_Date.Substring(2, 2) + "." + row.MCT_Date.Substring(5, 2) + "." + row.MCT_Date.Substring(8, 2);
@@ -1116,7 +1112,7 @@ namespace Jump.MVC6.Controllers
                                     dMemo = dMemo + row.MCT_Memo.Replace("<br />", "\n") + "\n";
                                 }
 
-                                switch (tlevel)
+                                switch (tCnt)
                                 {
                                     case 1:
                                         myWorksheet1.Cells["C17"].Value = row.MCT_Date.Substring(2, 2) + "." + row.MCT_Date.Substring(5, 2) + "." + row.MCT_Date.Substring(8, 2);
@@ -1148,7 +1144,7 @@ namespace Jump.MVC6.Controllers
                                     eMemo = eMemo + row.MCT_Memo.Replace("<br />", "\n") + "\n";
                                 }
 
-                                switch (tlevel)
+                                switch (tCnt)
                                 {
                                     case 1:
                                         myWorksheet1.Cells["C19"].Value = row.MCT_Date.Substring(2, 2) + "." + row.MCT_Date.Substring(5, 2) + "." + row.MCT_Date.Substring(8, 2);
@@ -1180,7 +1176,7 @@ namespace Jump.MVC6.Controllers
                                     kMemo = kMemo + row.MCT_Memo.Replace("<br />", "\n") + "\n";
                                 }
 
-                                switch (tlevel)
+                                switch (tCnt)
                                 {
                                     case 1:
                                         myWorksheet1.Cells["C21"].Value = row.MCT_Date.Substring(2, 2) + "." + row.MCT_Date.Substring(5, 2) + "." + row.MCT_Date.Substring(8, 2);
@@ -1212,7 +1208,7 @@ namespace Jump.MVC6.Controllers
                                     iMemo = iMemo + row.MCT_Memo.Replace("<br />", "\n") + "\n";
                                 }
 
-                                switch (tlevel)
+                                switch (tCnt)
                                 {
                                     case 1:
                                         myWorksheet1.Cells["C23"].Value = row.MCT_Date.Substring(2, 2) + "." + row.MCT_Date.Substring(5, 2) + "." + row.MCT_Date.Substring(8, 2);
@@ -1244,7 +1240,7 @@ namespace Jump.MVC6.Controllers
                                     memo = memo + row.MCT_Memo.Replace("<br />", "\n") + "\n";
                                 }
 
-                                switch (tlevel)
+                                switch (tCnt)
                                 {
                                     case 1:
                                         myWorksheet1.Cells["C25"].Value = row.MCT_Date.Substring(2, 2) + "." + row.MCT_Date.Substring(5, 2) + "." + row.MCT_Date.Substring(8, 2);
@@ -1313,7 +1309,7 @@ namespace Jump.MVC6.Controllers
                     myWorksheet1.Cells["F10"].Value = jMemo;
 
                     myWorksheet1.Cells["F8"].Style.WrapText = true;
-                    myWorksheet1.Cells["F8"].Value = edate;
+                    myWorksheet1.Cells["F8"].Value = nMemo;
 
                     myWorksheet1.Cells["F6"].Style.WrapText = true;
                     myWorksheet1.Cells["F6"].Value = mMemo;
@@ -1339,9 +1335,9 @@ namespace Jump.MVC6.Controllers
 
         public ActionResult ViewExcel(int CustNo, string sNumber, string sDate, int sLevel)
         {
-            FileInfo _fileName = new FileInfo("./wwwroot/css/MLevel.xlsx");
+            FileInfo fi = new FileInfo("./wwwroot/css/MLevel.xlsx");
 
-            using (var pck = new OfficeOpenXml.ExcelPackage(_fileName))
+            using (var pck = new OfficeOpenXml.ExcelPackage(fi))
             {
                 OfficeOpenXml.ExcelWorksheet myWorksheet1 = pck.Workbook.Worksheets["Sheet1"];
 
@@ -1353,18 +1349,14 @@ namespace Jump.MVC6.Controllers
                 myWorksheet1.Cells["N25"].Value = "";
 
 
-                DateTime dt5ya = DateTime.Now;
-                dt5ya = dt5ya.AddYears(-5);
-                string sToday = dt5ya.ToString("yyyy-MM");
-
                 string result;
                 string sCustName = "";
-                string sCustYoung = "";
+                string sSpacedName = "";
 
-                string sPagePosition1 = "";
-                string sPagePosition2 = "";
-                string sPagePosition3 = "";
-                string sPagePosition4 = "";
+                string sCertNo = "";
+                string sCustBir = "";
+                string sLevelName = "";
+                string sKorDate = "";
 
                 string tfName = "";
 
@@ -1372,41 +1364,41 @@ namespace Jump.MVC6.Controllers
                 using (var jcontext = new Jump.DAL.DataContext.JumpDbContext())
                 {
                     //회원정보
-                    var t1 = jcontext.MCustomer.SingleOrDefault(s => s.MCust_ID == CustNo);
+                    var mCust = jcontext.MCustomer.SingleOrDefault(s => s.MCust_ID == CustNo);
 
-                    if (t1 != null)
+                    if (mCust != null)
                     {
-                        sCustName = t1.MCust_Name;
+                        sCustName = mCust.MCust_Name;
 
-                        int tLength = t1.MCust_Name.Length;
+                        int tLength = mCust.MCust_Name.Length;
                         int i = 0;
                         for (; i < tLength; i++)
                         {
-                            sCustYoung = sCustYoung + " " + t1.MCust_Name.Substring(i, 1);
+                            sSpacedName = sSpacedName + " " + mCust.MCust_Name.Substring(i, 1);
                         }
 
-                        if (sCustYoung != "")
+                        if (sSpacedName != "")
                         {
-                            sCustYoung = sCustYoung.Substring(1, sCustYoung.Length - 1);
+                            sSpacedName = sSpacedName.Substring(1, sSpacedName.Length - 1);
                         }
 
                         if (sLevel > 10)
                         {
-                            sPagePosition1 = "제  M" + (sLevel - 10) + " - " + sNumber + " 호";
-                            sPagePosition3 = "마스터 " + (sLevel - 10) + " 단";
+                            sCertNo = "제  M" + (sLevel - 10) + " - " + sNumber + " 호";
+                            sLevelName = "마스터 " + (sLevel - 10) + " 단";
                         }
                         else
                         {
-                            sPagePosition1 = "제  " + sLevel + " 급 - " + sNumber + " 호";
-                            sPagePosition3 = sLevel + " 급";
+                            sCertNo = "제  " + sLevel + " 급 - " + sNumber + " 호";
+                            sLevelName = sLevel + " 급";
                         }
 
-                        if (t1.MCust_Bir?.Length == 10)
+                        if (mCust.MCust_Bir?.Length == 10)
                         {
-                            sPagePosition2 = t1.MCust_Bir.Substring(0, 4) + " ." + t1.MCust_Bir.Substring(5, 2) + " ." + t1.MCust_Bir.Substring(8, 2);
+                            sCustBir = mCust.MCust_Bir.Substring(0, 4) + " ." + mCust.MCust_Bir.Substring(5, 2) + " ." + mCust.MCust_Bir.Substring(8, 2);
                         }
 
-                        sPagePosition4 = sDate.Substring(0, 4) + "년 " + sDate.Substring(5, 2) + "월 " + sDate.Substring(8, 2) + "일";
+                        sKorDate = sDate.Substring(0, 4) + "년 " + sDate.Substring(5, 2) + "월 " + sDate.Substring(8, 2) + "일";
 
                         string tMonth = "";
                         switch (sDate.Substring(5, 2))
@@ -1451,11 +1443,11 @@ namespace Jump.MVC6.Controllers
 
                         tMonth = tMonth + " " + sDate.Substring(8, 2) + ", " + sDate.Substring(0, 4);
 
-                        myWorksheet1.Cells["J10"].Value = sPagePosition1;
-                        myWorksheet1.Cells["J11"].Value = sPagePosition3;
-                        myWorksheet1.Cells["J12"].Value = sCustYoung;
-                        myWorksheet1.Cells["J13"].Value = sPagePosition2;
-                        myWorksheet1.Cells["N19"].Value = sPagePosition4;
+                        myWorksheet1.Cells["J10"].Value = sCertNo;
+                        myWorksheet1.Cells["J11"].Value = sLevelName;
+                        myWorksheet1.Cells["J12"].Value = sSpacedName;
+                        myWorksheet1.Cells["J13"].Value = sCustBir;
+                        myWorksheet1.Cells["N19"].Value = sKorDate;
                         myWorksheet1.Cells["N25"].Value = tMonth;
                     }
                 }
@@ -1482,18 +1474,18 @@ namespace Jump.MVC6.Controllers
         {
             List<TempModel> temp_Qrys = _custList.PyoList(RegDate1, RegDate2, CustName, CustTel, CustEdu, CustSchool, CustPass, CustLevel, CustOrderby1, CustOrderby2);
 
-            string sDate = RegDate1.Substring(5, 2);
+            string sMonth = RegDate1.Substring(5, 2);
             int inum = 1;
 
-            FileInfo _fileName = new FileInfo("./wwwroot/css/MLevelPyo.xlsx");
+            FileInfo fi = new FileInfo("./wwwroot/css/MLevelPyo.xlsx");
 
-            using (var pck = new OfficeOpenXml.ExcelPackage(_fileName))
+            using (var pck = new OfficeOpenXml.ExcelPackage(fi))
             {
                 OfficeOpenXml.ExcelWorksheet myWorksheet1 = pck.Workbook.Worksheets["Sheet1"];
 
-                myWorksheet1.Cells["B2"].Value = "【" + "제  회 기능급수 평가】 " + sDate + "월평가";
-                myWorksheet1.Cells["B28"].Value = "【" + "제  회 기능급수 평가】 " + sDate + "월평가";
-                myWorksheet1.Cells["B53"].Value = "【" + "제  회 기능급수 평가】 " + sDate + "월평가";
+                myWorksheet1.Cells["B2"].Value = "【" + "제  회 기능급수 평가】 " + sMonth + "월평가";
+                myWorksheet1.Cells["B28"].Value = "【" + "제  회 기능급수 평가】 " + sMonth + "월평가";
+                myWorksheet1.Cells["B53"].Value = "【" + "제  회 기능급수 평가】 " + sMonth + "월평가";
 
                 myWorksheet1.Cells["B3"].Value = cEdu;
                 myWorksheet1.Cells["B29"].Value = cEdu;
@@ -1505,35 +1497,35 @@ namespace Jump.MVC6.Controllers
 
                 for (int i = 5; i < 25; i++)
                 {
-                    myWorksheet1.Cells["B" + Convert.ToString(i)].Value = "";
-                    myWorksheet1.Cells["C" + Convert.ToString(i)].Value = "";
-                    myWorksheet1.Cells["D" + Convert.ToString(i)].Value = "";
-                    myWorksheet1.Cells["E" + Convert.ToString(i)].Value = "";
-                    myWorksheet1.Cells["F" + Convert.ToString(i)].Value = "";
-                    myWorksheet1.Cells["G" + Convert.ToString(i)].Value = "";
-                    myWorksheet1.Cells["I" + Convert.ToString(i)].Value = "";
+                    myWorksheet1.Cells["B" + i].Value = "";
+                    myWorksheet1.Cells["C" + i].Value = "";
+                    myWorksheet1.Cells["D" + i].Value = "";
+                    myWorksheet1.Cells["E" + i].Value = "";
+                    myWorksheet1.Cells["F" + i].Value = "";
+                    myWorksheet1.Cells["G" + i].Value = "";
+                    myWorksheet1.Cells["I" + i].Value = "";
                 }
 
                 for (int i = 31; i < 50; i++)
                 {
-                    myWorksheet1.Cells["B" + Convert.ToString(i)].Value = "";
-                    myWorksheet1.Cells["C" + Convert.ToString(i)].Value = "";
-                    myWorksheet1.Cells["D" + Convert.ToString(i)].Value = "";
-                    myWorksheet1.Cells["E" + Convert.ToString(i)].Value = "";
-                    myWorksheet1.Cells["F" + Convert.ToString(i)].Value = "";
-                    myWorksheet1.Cells["G" + Convert.ToString(i)].Value = "";
-                    myWorksheet1.Cells["I" + Convert.ToString(i)].Value = "";
+                    myWorksheet1.Cells["B" + i].Value = "";
+                    myWorksheet1.Cells["C" + i].Value = "";
+                    myWorksheet1.Cells["D" + i].Value = "";
+                    myWorksheet1.Cells["E" + i].Value = "";
+                    myWorksheet1.Cells["F" + i].Value = "";
+                    myWorksheet1.Cells["G" + i].Value = "";
+                    myWorksheet1.Cells["I" + i].Value = "";
                 }
 
                 for (int i = 56; i < 75; i++)
                 {
-                    myWorksheet1.Cells["B" + Convert.ToString(i)].Value = "";
-                    myWorksheet1.Cells["C" + Convert.ToString(i)].Value = "";
-                    myWorksheet1.Cells["D" + Convert.ToString(i)].Value = "";
-                    myWorksheet1.Cells["E" + Convert.ToString(i)].Value = "";
-                    myWorksheet1.Cells["F" + Convert.ToString(i)].Value = "";
-                    myWorksheet1.Cells["G" + Convert.ToString(i)].Value = "";
-                    myWorksheet1.Cells["I" + Convert.ToString(i)].Value = "";
+                    myWorksheet1.Cells["B" + i].Value = "";
+                    myWorksheet1.Cells["C" + i].Value = "";
+                    myWorksheet1.Cells["D" + i].Value = "";
+                    myWorksheet1.Cells["E" + i].Value = "";
+                    myWorksheet1.Cells["F" + i].Value = "";
+                    myWorksheet1.Cells["G" + i].Value = "";
+                    myWorksheet1.Cells["I" + i].Value = "";
                 }
 
                 double tMark = 0;
@@ -1549,35 +1541,35 @@ namespace Jump.MVC6.Controllers
                     if (row.Int3 == 1)
                     {
                         myWorksheet1.Cells["G3"].Value =  Convert.ToDateTime(row.Str1).ToString("yyyy-MM-dd(ddd)");
-                        myWorksheet1.Cells["B" + Convert.ToString(inum + 4)].Value = inum;
-                        myWorksheet1.Cells["C" + Convert.ToString(inum + 4)].Value = row.Str4;
-                        myWorksheet1.Cells["D" + Convert.ToString(inum + 4)].Value = row.Str5;
-                        myWorksheet1.Cells["E" + Convert.ToString(inum + 4)].Value = row.Str6;
-                        myWorksheet1.Cells["F" + Convert.ToString(inum + 4)].Value = row.Str7;
-                        myWorksheet1.Cells["G" + Convert.ToString(inum + 4)].Value = row.Str10;
-                        myWorksheet1.Cells["I" + Convert.ToString(inum + 4)].Value = row.Str14;
+                        myWorksheet1.Cells["B" + (inum + 4)].Value = inum;
+                        myWorksheet1.Cells["C" + (inum + 4)].Value = row.Str4;
+                        myWorksheet1.Cells["D" + (inum + 4)].Value = row.Str5;
+                        myWorksheet1.Cells["E" + (inum + 4)].Value = row.Str6;
+                        myWorksheet1.Cells["F" + (inum + 4)].Value = row.Str7;
+                        myWorksheet1.Cells["G" + (inum + 4)].Value = row.Str10;
+                        myWorksheet1.Cells["I" + (inum + 4)].Value = row.Str14;
                     }
                     else if (row.Int3 == 2)
                     {
                         myWorksheet1.Cells["G29"].Value = Convert.ToDateTime(row.Str1).ToString("yyyy-MM-dd(ddd)");
-                        myWorksheet1.Cells["B" + Convert.ToString(inum + 30)].Value = inum;
-                        myWorksheet1.Cells["C" + Convert.ToString(inum + 30)].Value = row.Str4;
-                        myWorksheet1.Cells["D" + Convert.ToString(inum + 30)].Value = row.Str5;
-                        myWorksheet1.Cells["E" + Convert.ToString(inum + 30)].Value = row.Str6;
-                        myWorksheet1.Cells["F" + Convert.ToString(inum + 30)].Value = row.Str7;
-                        myWorksheet1.Cells["G" + Convert.ToString(inum + 30)].Value = row.Str10;
-                        myWorksheet1.Cells["I" + Convert.ToString(inum + 30)].Value = row.Str14;
+                        myWorksheet1.Cells["B" + (inum + 30)].Value = inum;
+                        myWorksheet1.Cells["C" + (inum + 30)].Value = row.Str4;
+                        myWorksheet1.Cells["D" + (inum + 30)].Value = row.Str5;
+                        myWorksheet1.Cells["E" + (inum + 30)].Value = row.Str6;
+                        myWorksheet1.Cells["F" + (inum + 30)].Value = row.Str7;
+                        myWorksheet1.Cells["G" + (inum + 30)].Value = row.Str10;
+                        myWorksheet1.Cells["I" + (inum + 30)].Value = row.Str14;
                     }
                     else if (row.Int3 == 3)
                     {
                         myWorksheet1.Cells["G54"].Value = Convert.ToDateTime(row.Str1).ToString("yyyy-MM-dd(ddd)");
-                        myWorksheet1.Cells["B" + Convert.ToString(inum + 55)].Value = inum;
-                        myWorksheet1.Cells["C" + Convert.ToString(inum + 55)].Value = row.Str4;
-                        myWorksheet1.Cells["D" + Convert.ToString(inum + 55)].Value = row.Str5;
-                        myWorksheet1.Cells["E" + Convert.ToString(inum + 55)].Value = row.Str6;
-                        myWorksheet1.Cells["F" + Convert.ToString(inum + 55)].Value = row.Str7;
-                        myWorksheet1.Cells["G" + Convert.ToString(inum + 55)].Value = row.Str10;
-                        myWorksheet1.Cells["I" + Convert.ToString(inum + 55)].Value = row.Str14;
+                        myWorksheet1.Cells["B" + (inum + 55)].Value = inum;
+                        myWorksheet1.Cells["C" + (inum + 55)].Value = row.Str4;
+                        myWorksheet1.Cells["D" + (inum + 55)].Value = row.Str5;
+                        myWorksheet1.Cells["E" + (inum + 55)].Value = row.Str6;
+                        myWorksheet1.Cells["F" + (inum + 55)].Value = row.Str7;
+                        myWorksheet1.Cells["G" + (inum + 55)].Value = row.Str10;
+                        myWorksheet1.Cells["I" + (inum + 55)].Value = row.Str14;
                     }
 
                     inum++;
@@ -1585,7 +1577,7 @@ namespace Jump.MVC6.Controllers
 
 
                 pck.SaveAs(new FileInfo(_viewPath2));
-                string tfname = sDate + "월급수평가표.xlsx";
+                string tfname = sMonth + "월급수평가표.xlsx";
                 string result = "you can return the errors here!";
 
                 var t1 = new { fName = tfname, strReturn = result };
@@ -1626,26 +1618,24 @@ namespace Jump.MVC6.Controllers
                 }
 
                 int rowIndex = 2;
-                int colIndex = 1;
 
                 foreach (var r in temp_Qrys)
                 {
-                    ws.Cells["A" + rowIndex.ToString()].Value = r.Str10;
-                    ws.Cells["B" + rowIndex.ToString()].Value = r.Str9;
-                    ws.Cells["C" + rowIndex.ToString()].Value = r.Str8;
-                    ws.Cells["D" + rowIndex.ToString()].Value = r.Str7;
-                    ws.Cells["E" + rowIndex.ToString()].Value = r.Str6;
-                    ws.Cells["F" + rowIndex.ToString()].Value = r.Str5;
-                    ws.Cells["G" + rowIndex.ToString()].Value = r.Str4;
-                    ws.Cells["H" + rowIndex.ToString()].Value = r.Str3;
-                    ws.Cells["I" + rowIndex.ToString()].Value = r.Str2;
-                    ws.Cells["J" + rowIndex.ToString()].Value = r.Str1;
-                    ws.Cells["K" + rowIndex.ToString()].Value = r.Str11;
-                    ws.Cells["L" + rowIndex.ToString()].Value = r.Str12;
-                    ws.Cells["M" + rowIndex.ToString()].Value = r.Str13;
+                    ws.Cells["A" + rowIndex].Value = r.Str10;
+                    ws.Cells["B" + rowIndex].Value = r.Str9;
+                    ws.Cells["C" + rowIndex].Value = r.Str8;
+                    ws.Cells["D" + rowIndex].Value = r.Str7;
+                    ws.Cells["E" + rowIndex].Value = r.Str6;
+                    ws.Cells["F" + rowIndex].Value = r.Str5;
+                    ws.Cells["G" + rowIndex].Value = r.Str4;
+                    ws.Cells["H" + rowIndex].Value = r.Str3;
+                    ws.Cells["I" + rowIndex].Value = r.Str2;
+                    ws.Cells["J" + rowIndex].Value = r.Str1;
+                    ws.Cells["K" + rowIndex].Value = r.Str11;
+                    ws.Cells["L" + rowIndex].Value = r.Str12;
+                    ws.Cells["M" + rowIndex].Value = r.Str13;
 
                     rowIndex++;
-                    colIndex++;
                 }
 
                 using (FileStream objfilestream = new FileStream(_filePath3, FileMode.Create, FileAccess.ReadWrite))
@@ -1696,24 +1686,22 @@ namespace Jump.MVC6.Controllers
                 }
 
                 int rowIndex = 2;
-                int colIndex = 1;
 
                 foreach (var r in temp_Qrys)
                 {
-                    ws.Cells["A" + rowIndex.ToString()].Value = r.Str1;
-                    ws.Cells["B" + rowIndex.ToString()].Value = r.Str2;
-                    ws.Cells["C" + rowIndex.ToString()].Value = r.Str3;
-                    ws.Cells["D" + rowIndex.ToString()].Value = r.Str4;
-                    ws.Cells["E" + rowIndex.ToString()].Value = r.Str5;
-                    ws.Cells["F" + rowIndex.ToString()].Value = r.Str6;
+                    ws.Cells["A" + rowIndex].Value = r.Str1;
+                    ws.Cells["B" + rowIndex].Value = r.Str2;
+                    ws.Cells["C" + rowIndex].Value = r.Str3;
+                    ws.Cells["D" + rowIndex].Value = r.Str4;
+                    ws.Cells["E" + rowIndex].Value = r.Str5;
+                    ws.Cells["F" + rowIndex].Value = r.Str6;
 
                     if ((r.Str7 != "") && (r.Str7 != null))
                     {
-                        ws.Cells["G" + rowIndex.ToString()].Value = r.Str7.Replace("<br />", "\n") + "\n";
+                        ws.Cells["G" + rowIndex].Value = r.Str7.Replace("<br />", "\n") + "\n";
                     }
 
                     rowIndex++;
-                    colIndex++;
                 }
 
                 using (FileStream objfilestream = new FileStream(_filePath5, FileMode.Create, FileAccess.ReadWrite))
@@ -1745,9 +1733,6 @@ namespace Jump.MVC6.Controllers
         {
             using (var jcontext = new Jump.DAL.DataContext.JumpDbContext())
             {
-                var q = from a in jcontext.MCustTrain
-                        select a;
-
                 MCustTrain _ModQry = new MCustTrain()
                 {
                     MCT_Amt = 0,
@@ -1779,44 +1764,44 @@ namespace Jump.MVC6.Controllers
         {
             using (var jcontext = new Jump.DAL.DataContext.JumpDbContext())
             {
-                var t0 = jcontext.MCustTrain.SingleOrDefault(m => m.MCT_No == CTNo);
+                var tr = jcontext.MCustTrain.SingleOrDefault(m => m.MCT_No == CTNo);
 
-                if (t0 != null)
+                if (tr != null)
                 {
                     if (CTPass == "1")
                     {
-                        string sLevel = t0.MCT_Level;
+                        string sLevel = tr.MCT_Level;
 
                         var temp = from a in jcontext.MCustTrain.OrderByDescending(a => Convert.ToInt32(a.MCT_Number))
                                    where a.MCT_Level == sLevel
                                    where a.MCT_Pass == "1"
                                    select a;
                         int iMaxNumber = 1;
-                        foreach (var roww in temp)
+                        foreach (var row in temp)
                         {
-                            iMaxNumber = Convert.ToInt32(roww.MCT_Number);
+                            iMaxNumber = Convert.ToInt32(row.MCT_Number);
                             iMaxNumber = ++iMaxNumber;
                             break;
                         }
 
-                        t0.MCT_Hap = CTHap;
-                        t0.MCT_Pass = "1";
-                        if (t0.MCT_Number == "" || t0.MCT_Number == null)
+                        tr.MCT_Hap = CTHap;
+                        tr.MCT_Pass = "1";
+                        if (tr.MCT_Number == "" || tr.MCT_Number == null)
                         {
-                            t0.MCT_Number = Convert.ToString(iMaxNumber);
+                            tr.MCT_Number = Convert.ToString(iMaxNumber);
                         }
 
-                        jcontext.MCustTrain.Update(t0);
+                        jcontext.MCustTrain.Update(tr);
 
                         jcontext.SaveChanges();
                     }
                     else
                     {
-                        t0.MCT_Hap = CTHap;
-                        t0.MCT_Pass = "2";
-                        t0.MCT_Number = "";
+                        tr.MCT_Hap = CTHap;
+                        tr.MCT_Pass = "2";
+                        tr.MCT_Number = "";
 
-                        jcontext.MCustTrain.Update(t0);
+                        jcontext.MCustTrain.Update(tr);
 
                         jcontext.SaveChanges();
                     }
