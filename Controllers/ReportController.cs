@@ -36,8 +36,8 @@ namespace Jump.MVC6.Controllers
         {
             string footerLeftRight = "--footer-center \"줄넘기협회   Page: [page] / [toPage]\" --footer-font-size \"9\" --footer-spacing 1 --footer-font-name \"나눔고딕\"";
 
-            List<MCustomer> ll = _custList.CustAllList(CustName, CustTel, CustMemo, CustEdu, CustSchool, CustYear, CustMisu, CustAddr, CustOrderby1, CustOrderby2, CustGubun);
-            ViewModel viewModel = new ViewModel { MCustomers = ll };
+            List<MCustomer> custs = _custList.CustAllList(CustName, CustTel, CustMemo, CustEdu, CustSchool, CustYear, CustMisu, CustAddr, CustOrderby1, CustOrderby2, CustGubun);
+            ViewModel viewModel = new ViewModel { MCustomers = custs };
 
             return new ViewAsPdf
             {

@@ -35,7 +35,7 @@ namespace Jump.MVC6.Controllers
 
                 if (HttpContext.Session.GetString("USE_LOGIN_LEVEL") == "0")
                 {
-                    ViewBag.Sawonlevel = 0;
+                    ViewBag.SawonLevel = 0;
                     List<Code_Sawon> sawonList = _sawonList.Sawon_List(SawonName, SawonLevel, true, USE_LOGIN_KEY);
                     return View(sawonList);
                 }
@@ -106,18 +106,18 @@ namespace Jump.MVC6.Controllers
                 {
                     if (code_sawon.Sawon_No > 0)
                     {
-                        bool sawon = _sawonList.Modify_Sawon(code_sawon);
+                        bool chk = _sawonList.Modify_Sawon(code_sawon);
 
-                        if (sawon)
+                        if (chk)
                         {
                             return RedirectToAction("SawonView", "Sawon");
                         }
                     }
                     else
                     {
-                        bool sawon = _sawonList.Add_Sawon(code_sawon);
+                        bool chk = _sawonList.Add_Sawon(code_sawon);
 
-                        if (sawon)
+                        if (chk)
                         {
                             return RedirectToAction("SawonView", "Sawon");
                         }
@@ -142,7 +142,7 @@ namespace Jump.MVC6.Controllers
             {
                 if (sawonNo > 0 && HttpContext.Session.GetString("USE_LOGIN_LEVEL") == "0")
                 {
-                    bool sawon = _sawonList.Delete_Sawon(sawonNo);
+                    _sawonList.Delete_Sawon(sawonNo);
                 }
                 return RedirectToAction("SawonView", "Sawon");
 
