@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Jump.Tests
 {
-    // Customer screens (issue 5), on members entered through the member screen.
+    // Customer screens, on members entered through the member screen.
     public class CustomerTests
     {
         private const string School = "고객초";
