@@ -87,12 +87,12 @@ namespace Jump.MVC6.Controllers
                         lock (_idLock)
                         using (var db = new JumpDbContext())
                         {
-                            var maxBid = db.MCustomer.Where(a => a.MCust_ID == db.MCustomer.Max(b => b.MCust_ID));
+                            var maxCust = db.MCustomer.Where(a => a.MCust_ID == db.MCustomer.Max(b => b.MCust_ID));
 
                             int xID = 0;
-                            if (maxBid.Count() > 0)
+                            if (maxCust.Count() > 0)
                             {
-                                xID = maxBid.First().MCust_ID;
+                                xID = maxCust.First().MCust_ID;
                                 xID = xID + 1;
                             }
                             else
@@ -124,12 +124,12 @@ namespace Jump.MVC6.Controllers
                 lock (_idLock)
                 using (var db = new JumpDbContext())
                 {
-                    var maxBid = db.MCustomer.Where(a => a.MCust_ID == db.MCustomer.Max(b => b.MCust_ID));
+                    var maxCust = db.MCustomer.Where(a => a.MCust_ID == db.MCustomer.Max(b => b.MCust_ID));
 
                     int xID = 0;
-                    if (maxBid.Count() > 0)
+                    if (maxCust.Count() > 0)
                     {
-                        xID = maxBid.First().MCust_ID;
+                        xID = maxCust.First().MCust_ID;
                         xID = xID + 1;
                     }
                     else
